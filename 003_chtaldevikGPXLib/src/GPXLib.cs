@@ -629,21 +629,22 @@ namespace ch.taldevik.GPXLib
         public void ReadGPX(string path, Waypoints waypoints, Tracks tracks)
         {
             XmlReader reader = XmlReader.Create(path);
-            while (reader.Read())
+            reader.Read();
+            while (!reader.EOF)
             {
-                if (reader.NodeType == XmlNodeType.Element)
+                if (reader.NodeType == XmlNodeType.Element && reader.Name == "wpt" && waypoints != null)
                 {
-                    if (reader.Name == "wpt" && waypoints != null)
-                    {
-                        // The inner reader walks on to the end of the document, so once it
-                        // returns, this loop has nothing left to read. Waypoints that come after
-                        // trk elements are therefore read by ReadWaypoints and not by ReadTracks.
-                        ReadWaypoints(reader, waypoints);
-                    }
-                    else if (reader.Name == "trk" && tracks != null)
-                    {
-                        ReadTracks(reader, tracks);
-                    }
+                    // ReadWaypoints stops on the first rte or trk, which this loop then looks at.
+                    ReadWaypoints(reader, waypoints);
+                }
+                else if (reader.NodeType == XmlNodeType.Element && reader.Name == "trk" && tracks != null)
+                {
+                    // ReadTracks walks on to the end of the document.
+                    ReadTracks(reader, tracks);
+                }
+                else
+                {
+                    reader.Read();
                 }
             }
 
@@ -681,8 +682,9 @@ namespace ch.taldevik.GPXLib
         }
 
         /// <summary>
-        /// A single pass collects all wpt elements up to the end of the document. The fields of
-        /// each waypoint are stored when the next wpt starts, and the last one after the loop ends.
+        /// A single pass collects all wpt elements up to the first rte or trk, or the end of the
+        /// document. The fields of each waypoint are stored when the next wpt starts, and the last
+        /// one after the loop ends.
         /// </summary>
         private void ReadWaypoints(XmlReader xmlReader, Waypoints waypoints)
         {
@@ -957,7 +959,7 @@ namespace ch.taldevik.GPXLib
                         waypointType = Waypoint.WaypointTypeFromString(xmlReader.ReadString());
                 }
             }
-            while (xmlReader.Read());
+            while (xmlReader.Read() && !(xmlReader.NodeType == XmlNodeType.Element && (xmlReader.Name == "rte" || xmlReader.Name == "trk")));
 
             if (!string.IsNullOrEmpty(name)) // Letzten Waypoint ebenfalls speichern
             {

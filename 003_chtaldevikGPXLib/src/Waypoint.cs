@@ -175,9 +175,6 @@ namespace ch.taldevik.GPXLib {
 			if (type.IndexOf("Webcam") != -1 || type == "W") {
 				return WAYPOINT_TYPE.WEBCAM;
 			}
-			if (type.IndexOf("Event") != -1 || type == "E") {
-				return WAYPOINT_TYPE.EVENT;
-			}
 			if (type.IndexOf("Wherigo") != -1 || type == "I") {
 				return WAYPOINT_TYPE.WHERIGO;
 			}
@@ -192,6 +189,9 @@ namespace ch.taldevik.GPXLib {
 			}
 			if (type.IndexOf("Cache In Trash Out") != -1 || type == "C") {
 				return WAYPOINT_TYPE.CITO;
+			}
+			if (type.IndexOf("Event") != -1 || type == "E") {
+				return WAYPOINT_TYPE.EVENT;
 			}
 			if (type.IndexOf("Parking") != -1) {
 				return WAYPOINT_TYPE.PARKING;
