@@ -23,8 +23,8 @@ namespace LabelPlacement
             {
                 System.Console.WriteLine(l.Center);
             }
-            // The result is not used.
             String res = searcher.StatusString;
+            System.Console.WriteLine(res);
         }
     }
 }
