@@ -3,6 +3,7 @@ using System.Text;
 using System.Web;
 using ExifLibrary;
 using System.Collections.Generic;
+using System.Linq;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -371,7 +372,7 @@ namespace GarminSpoilerCopy
         }
 
         /// <summary>
-        /// Copies every JPEG whose name starts with the waypoint name into that cache's output
+        /// Copies every JPEG whose cache code (see CacheCode) is the waypoint name into that cache's output
         /// folder, with fresh GPS EXIF. Counters use Interlocked because this may run in parallel.
         /// A failure on one image is logged and does not stop the others.
         /// </summary>
@@ -380,7 +381,7 @@ namespace GarminSpoilerCopy
             Interlocked.Increment (ref anzahlCaches);
 
             DirectoryInfo inputDir = new DirectoryInfo (inputPath);
-            FileInfo[] files = inputDir.GetFiles (waypoint.Name + "*");
+            FileInfo[] files = inputDir.GetFiles (waypoint.Name + "*").Where(f => CacheCode(f.Name) == waypoint.Name.ToUpper()).ToArray();
 
             // Returns before CreateOutputDir, so caches without files get no folders.
             if (files.Length == 0)
@@ -482,7 +483,11 @@ namespace GarminSpoilerCopy
                             EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, (long) quality);
                             myEncoderParameters.Param[0] = myEncoderParameter;
 
-                            target.Save(outputFile, jgpEncoder, myEncoderParameters);
+                            // Saved through a stream, so the file name takes the same path as every other file access.
+                            using (FileStream stream = File.Create(outputFile))
+                            {
+                                target.Save(stream, jgpEncoder, myEncoderParameters);
+                            }
 
                             fullname = outputFile;
                         }
@@ -493,7 +498,7 @@ namespace GarminSpoilerCopy
                         file2.Properties.Clear ();
 
                         // Add correct Location
-                        file2.Properties.Add(ExifTag.GPSVersionID, new ExifByteArray(ExifTag.GPSVersionID, new byte[]{ 0, 0, 2, 2 }));
+                        file2.Properties.Add(ExifTag.GPSVersionID, new ExifByteArray(ExifTag.GPSVersionID, new byte[]{ 2, 2, 0, 0 }));
                         double latitude = waypoint.Lat;
                         file2.Properties.Add(ExifTag.GPSLatitudeRef, new ExifEnumProperty<GPSLatitudeRef>(ExifTag.GPSLatitudeRef,
                             ((latitude >= 0) ? GPSLatitudeRef.North : GPSLatitudeRef.South)));
@@ -508,12 +513,12 @@ namespace GarminSpoilerCopy
                         var longitudeDegMinSec = ToUFraction32(longitude);
                         GPSLatitudeLongitude gpsLongitude = new GPSLatitudeLongitude(ExifTag.GPSLongitude, longitudeDegMinSec);
                         file2.Properties.Add(ExifTag.GPSLongitude, gpsLongitude);
-                        double elevation = waypoint.Elevation;
+                        // A waypoint without <ele> is taken as sea level.
+                        double elevation = double.IsNaN(waypoint.Elevation) ? 0 : waypoint.Elevation;
                         file2.Properties.Add(ExifTag.GPSAltitudeRef, new ExifEnumProperty<GPSAltitudeRef>(ExifTag.GPSAltitudeRef, (elevation >= 0 ? GPSAltitudeRef.AboveSeaLevel : GPSAltitudeRef.BelowSeaLevel)));
-                        // GPSAltitude is unsigned, so the sign goes in GPSAltitudeRef. The (uint)
-                        // cast of a negative elevation does not yield its magnitude, and the value
-                        // is truncated to whole metres before scaling by 100.
-                        ExifURational exifElevation = new ExifURational(ExifTag.GPSAltitude, ((uint) elevation)*100, 100);
+                        // GPSAltitude is unsigned, so the sign goes in GPSAltitudeRef. The value is
+                        // truncated to whole metres before scaling by 100.
+                        ExifURational exifElevation = new ExifURational(ExifTag.GPSAltitude, ((uint) Math.Abs(elevation))*100, 100);
                         file2.Properties.Add(ExifTag.GPSAltitude, exifElevation);
 
                         ExifProperty artistName = new ExifEncodedString(ExifTag.UserComment, "Geocache Spoiler Copy von Jan Beispiel", Encoding.ASCII);
@@ -586,6 +591,18 @@ namespace GarminSpoilerCopy
             }
 
             return ret;
+        }
+
+        /// <summary>
+        /// The cache code of an image file, as BuildStatistics takes it: the name up to the first
+        /// space, '_' or '-' (or up to the extension), upper-cased. "GC1AB_1.jpg" gives GC1AB, and
+        /// "GC1AB2_1.jpg" does not.
+        /// </summary>
+        private static string CacheCode(string fileName)
+        {
+            string name = Path.GetFileNameWithoutExtension(fileName);
+            int idx = name.IndexOfAny(new[] { ' ', '_', '-' });
+            return (idx == -1 ? name : name.Substring(0, idx)).ToUpper();
         }
 
         /// <summary>
@@ -766,19 +783,19 @@ namespace GarminSpoilerCopy
 
                     int lonIndex = (int) (lonCount*rest);
 
-                    // A 2x1 grid splits only by latitude. Index 0 (lower fraction) is written as
-                    // "_N", anything else as "_S".
+                    // A 2x1 grid splits only by latitude. Index 0 (lower fraction, the southern
+                    // half) is written as "_S", anything else as "_N".
                     if (latCount == 2 && lonCount == 1)
                     {
-                        // Nord; Süd
+                        // Süd; Nord
                         if (latIndex == 0)
                         {
-                            // Nord
-                            cacheOutputDir += "_N";
+                            // Süd
+                            cacheOutputDir += "_S";
                         }
                         else
                         {
-                            cacheOutputDir += "_S";
+                            cacheOutputDir += "_N";
                         }
                     }
                     else if (latCount == 2 && lonCount == 2)
@@ -786,7 +803,7 @@ namespace GarminSpoilerCopy
                         // NordWest; NordOst; SüdWest; SüdOst
                         switch (latIndex)
                         {
-                            case 0:
+                            case 1:
                                 // Nord
                                 switch (lonIndex)
                                 {
@@ -801,7 +818,7 @@ namespace GarminSpoilerCopy
                                 }
                                 break;
 
-                            case 1:
+                            case 0:
                                 switch (lonIndex)
                                 {
                                     case 0:

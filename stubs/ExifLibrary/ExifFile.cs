@@ -93,8 +93,8 @@ namespace ExifLibrary
         private byte[] BuildApp1()
         {
             List<Entry> ifd0 = EntriesOf(1), exif = EntriesOf(2), gps = EntriesOf(3);
-            Entry exifPointer = new Entry { Tag = 0x8769, Type = 4, Count = 1 };
-            Entry gpsPointer = new Entry { Tag = 0x8825, Type = 4, Count = 1 };
+            Entry exifPointer = new Entry { Tag = 0x8769, Type = 4, Count = 1, Data = new byte[4] };
+            Entry gpsPointer = new Entry { Tag = 0x8825, Type = 4, Count = 1, Data = new byte[4] };
             if (exif.Count > 0) ifd0.Add(exifPointer);
             if (gps.Count > 0) ifd0.Add(gpsPointer);
 
