@@ -9,14 +9,17 @@ namespace Bravebex.Tests.GPXLib
         public const string Header = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<gpx xmlns=\"http://www.topografix.com/GPX/1/0\" version=\"1.0\" creator=\"test\" xmlns:groundspeak=\"http://www.groundspeak.com/cache/1/0\" xmlns:gsak=\"http://www.gsak.net/xmlv1/5\">\n";
         public const string Footer = "</gpx>\n";
 
-        public static string Wpt(string name, double lat, double lon, string type, string parent = null, double difficulty = 1, string desc = null)
+        public static string Wpt(string name, double lat, double lon, string type, string parent = null, double difficulty = 1, string desc = null, string longDesc = null)
         {
             var sb = new StringBuilder();
             sb.AppendFormat(CultureInfo.InvariantCulture, "  <wpt lat=\"{0}\" lon=\"{1}\">\n", lat, lon);
             sb.AppendFormat("    <name>{0}</name>\n    <desc>{1}</desc>\n    <type>Geocache|{2}</type>\n", name, desc ?? name + " desc", type);
             if (parent != null)
                 sb.AppendFormat("    <gsak:wptExtension>\n      <gsak:Parent>{0}</gsak:Parent>\n    </gsak:wptExtension>\n", parent);
-            sb.AppendFormat(CultureInfo.InvariantCulture, "    <groundspeak:cache available=\"True\" archived=\"False\">\n      <groundspeak:difficulty>{0}</groundspeak:difficulty>\n      <groundspeak:terrain>2</groundspeak:terrain>\n      <groundspeak:container>Small</groundspeak:container>\n    </groundspeak:cache>\n", difficulty);
+            sb.AppendFormat(CultureInfo.InvariantCulture, "    <groundspeak:cache available=\"True\" archived=\"False\">\n      <groundspeak:difficulty>{0}</groundspeak:difficulty>\n      <groundspeak:terrain>2</groundspeak:terrain>\n      <groundspeak:container>Small</groundspeak:container>\n", difficulty);
+            if (longDesc != null)
+                sb.AppendFormat("      <groundspeak:long_description html=\"True\">{0}</groundspeak:long_description>\n", System.Security.SecurityElement.Escape(longDesc));
+            sb.Append("    </groundspeak:cache>\n");
             sb.Append("  </wpt>\n");
             return sb.ToString();
         }
