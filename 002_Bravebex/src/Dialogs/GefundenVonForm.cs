@@ -478,12 +478,13 @@ namespace Bravebex.Dialogs {
       this.dataGridView.AllowUserToOrderColumns = true;
       this.dataGridView.AllowUserToResizeRows = false;
       resources.ApplyResources(this.dataGridView, "dataGridView");
-      this.dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader;
       this.dataGridView.BackgroundColor = SystemColors.ControlLight;
       this.dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
       this.dataGridView.Columns.AddRange(new DataGridViewColumn[] {
         this.colName,
         this.ShortName});
+      // Set after the columns exist: Mono's grid fails to size columns that are still being added.
+      this.dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader;
       this.dataGridView.MultiSelect = false;
       this.dataGridView.Name = "dataGridView";
       this.dataGridView.DefaultValuesNeeded += new DataGridViewRowEventHandler(this.dataGridView_DefaultValuesNeeded);
