@@ -238,7 +238,7 @@ namespace GMap.NET.Internals
 namespace GMap.NET.WindowsForms.Markers
 {
     /// <summary>The namespace exists for the program's imports; none of GMap.NET's marker types is used.</summary>
-    internal static class MarkersNamespace
+    public static class MarkersNamespace
     {
     }
 }

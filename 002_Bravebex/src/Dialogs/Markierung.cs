@@ -1,5 +1,5 @@
 using ch.taldevik.GPXLib;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 using System;
 using System.Diagnostics;
 using System.Drawing;
