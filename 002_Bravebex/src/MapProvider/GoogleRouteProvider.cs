@@ -46,19 +46,19 @@ namespace Bravebex.MapProvider
             switch (travelMode)
             {
                 case TRAVEL_MODE.GOOGLE_DRIVE:
-                    url = string.Format("https://maps.googleapis.com/maps/api/directions/json?origin={0}&destination={1}&mode=driving&language={2}{3}&key={4}",
+                    url = string.Format(WebServices.GoogleMapsApis + "/maps/api/directions/json?origin={0}&destination={1}&mode=driving&language={2}{3}&key={4}",
                                         fromStr, toStr, "en", AVOID_MOTORWAY, mapkey);
                     break;
                 case TRAVEL_MODE.GOOGLE_WALK:
                     url =
                         string.Format(
-                            "https://maps.googleapis.com/maps/api/directions/json?origin={0}&destination={1}&mode=walking&language={2}{3}&key={4}",
+                            WebServices.GoogleMapsApis + "/maps/api/directions/json?origin={0}&destination={1}&mode=walking&language={2}{3}&key={4}",
                             fromStr, toStr, "en", AVOID_MOTORWAY, mapkey);
                     break;
                 case TRAVEL_MODE.GOOGLE_BICYCLE:
                     url =
                         string.Format(
-                            "https://maps.googleapis.com/maps/api/directions/json?origin={0}&destination={1}&mode=bicycling&language={2}{3}&key={4}",
+                            WebServices.GoogleMapsApis + "/maps/api/directions/json?origin={0}&destination={1}&mode=bicycling&language={2}{3}&key={4}",
                             fromStr, toStr, "en", AVOID_MOTORWAY, mapkey);
                     break;
             }
@@ -89,7 +89,7 @@ namespace Bravebex.MapProvider
             try
             {
                 // The search text goes into the query unescaped.
-                var url = string.Format(@"https://maps.google.com/maps/api/geocode/json?address={0}&sensor=false", searchText);
+                var url = string.Format(WebServices.GoogleMaps + @"/maps/api/geocode/json?address={0}&sensor=false", searchText);
                 if (!string.IsNullOrEmpty(GoogleMapProvider.Instance.ApiKey))
                 {
                     url += @"&key=" + GoogleMapProvider.Instance.ApiKey;

@@ -62,8 +62,9 @@ namespace Bravebex.Tests.SpoilerCopyTests
         public void DownloadsTheLinkedImages_ForTheSpoilerCopy()
         {
             using (var tmp = new TempFiles())
-            using (ServeImages(out string url))
+            using (var webServices = new WebServicesStandIn())
             {
+                string url = webServices.Url + "/";
                 string gpx = tmp.Write("caches.gpx", GpxSamples.Header
                     + GpxSamples.Wpt("GC1AB", 47.3, 8.2, "Traditional Cache", longDesc: "<p>Spoiler:</p><img src=\"" + url + "img/a.jpg\"><a href='" + url + "img/b.jpeg'>b</a>")
                     + GpxSamples.Wpt("GC2", 47.4, 8.3, "Multi-cache", longDesc: "<img src=\"" + url + "img/c.jpg\" />")
