@@ -20,6 +20,13 @@ namespace Bravebex
             this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.dateiMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.beendenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.beschriftungMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.labelPlatzierungMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.labelAussehenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.markierungenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.markierungHinzufuegenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.markierungenEntfernenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.inputControl = new Bravebex.Controls.InputControl();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
@@ -31,7 +38,7 @@ namespace Bravebex
             // 
             // menuStrip
             // 
-            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem });
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem });
             this.menuStrip.Name = "menuStrip";
             // 
             // dateiMenuItem
@@ -46,8 +53,46 @@ namespace Bravebex
             this.beendenMenuItem.Text = "&Beenden";
             this.beendenMenuItem.Click += new System.EventHandler(this.beendenMenuItem_Click);
             // 
+            // beschriftungMenuItem
+            // 
+            this.beschriftungMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.labelPlatzierungMenuItem, this.labelAussehenMenuItem });
+            this.beschriftungMenuItem.Name = "beschriftungMenuItem";
+            this.beschriftungMenuItem.Text = "Be&schriftung";
+            // 
+            // labelPlatzierungMenuItem
+            // 
+            this.labelPlatzierungMenuItem.Name = "labelPlatzierungMenuItem";
+            this.labelPlatzierungMenuItem.Text = "&Platzierung der Labels…";
+            this.labelPlatzierungMenuItem.Click += new System.EventHandler(this.labelPlatzierungMenuItem_Click);
+            // 
+            // labelAussehenMenuItem
+            // 
+            this.labelAussehenMenuItem.Name = "labelAussehenMenuItem";
+            this.labelAussehenMenuItem.Text = "&Aussehen der Labels…";
+            this.labelAussehenMenuItem.Click += new System.EventHandler(this.labelAussehenMenuItem_Click);
+            // 
+            // markierungenMenuItem
+            // 
+            this.markierungenMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.markierungHinzufuegenMenuItem, this.markierungenEntfernenMenuItem });
+            this.markierungenMenuItem.Name = "markierungenMenuItem";
+            this.markierungenMenuItem.Text = "&Markierungen";
+            // 
+            // markierungHinzufuegenMenuItem
+            // 
+            this.markierungHinzufuegenMenuItem.Name = "markierungHinzufuegenMenuItem";
+            this.markierungHinzufuegenMenuItem.Text = "&Hinzufügen…";
+            this.markierungHinzufuegenMenuItem.Click += new System.EventHandler(this.markierungHinzufuegenMenuItem_Click);
+            // 
+            // markierungenEntfernenMenuItem
+            // 
+            this.markierungenEntfernenMenuItem.Name = "markierungenEntfernenMenuItem";
+            this.markierungenEntfernenMenuItem.Text = "Alle &entfernen";
+            this.markierungenEntfernenMenuItem.Click += new System.EventHandler(this.markierungenEntfernenMenuItem_Click);
+            // 
             // toolStrip
             // 
+            this.inputControl.Size = new System.Drawing.Size(700, 21);
+            this.toolStrip.Items.Add(new ControlHost(this.inputControl));
             this.toolStrip.Name = "toolStrip";
             // 
             // statusStrip
@@ -91,6 +136,13 @@ namespace Bravebex
         private System.Windows.Forms.MenuStrip menuStrip;
         private System.Windows.Forms.ToolStripMenuItem dateiMenuItem;
         private System.Windows.Forms.ToolStripMenuItem beendenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem beschriftungMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem labelPlatzierungMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem labelAussehenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem markierungenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem markierungHinzufuegenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem markierungenEntfernenMenuItem;
+        private Bravebex.Controls.InputControl inputControl;
         private System.Windows.Forms.ToolStrip toolStrip;
         private System.Windows.Forms.StatusStrip statusStrip;
         private System.Windows.Forms.ToolStripStatusLabel statusLabel;

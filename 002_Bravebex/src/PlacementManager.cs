@@ -446,10 +446,10 @@ namespace Bravebex
                                 {
                                     pos.MoveTo((LabelPos.POSITION)nextPos);
                                     int tmpOverlaps = pos.NumberOfOverlaps;
-                                    float tmpOverlapArea = bestOverlapArea;
+                                    float tmpOverlapArea = pos.TotalOverlapArea;
 
                                     if (tmpOverlaps < overlaps ||
-                                        (tmpOverlaps == overlaps && (tmpOverlapArea = pos.TotalOverlapArea) < bestOverlapArea))
+                                        (tmpOverlaps == overlaps && tmpOverlapArea < bestOverlapArea))
                                     {
                                         bestPosition = (LabelPos.POSITION)nextPos;
                                         overlaps = tmpOverlaps;

@@ -1,7 +1,8 @@
 namespace ch.taldevik.GPXLib
 {
     /// <summary>
-    /// Dreibuchstabige Abkürzungen der Waypoint-Typen, wie sie GPXReader.AdditionalWaypoints verwendet (z.B. "BLA,PRK,USR").
+    /// Kürzel der Waypoint-Typen, nach denen GPXReader.AdditionalWaypoints die zusätzlichen Waypoints wählt:
+    /// die Buchstaben, die das Eingabefeld des Programms anbietet (F, P, Q, R, S, T), für die übrigen Typen drei Buchstaben.
     /// </summary>
     public static class AbbreviationHelper
     {
@@ -9,23 +10,21 @@ namespace ch.taldevik.GPXLib
         {
             switch (type)
             {
-                case WAYPOINT_TYPE.NONE:
-                    return "BLA";
+                case WAYPOINT_TYPE.FINAL:
+                    return "F";
                 case WAYPOINT_TYPE.PARKING:
-                    return "PRK";
+                    return "P";
+                case WAYPOINT_TYPE.VIRTUAL_STAGE:
+                    return "Q";
                 case WAYPOINT_TYPE.REFERENCE:
-                    return "REF";
+                    return "R";
                 case WAYPOINT_TYPE.PHYSICAL_STAGE:
                 case WAYPOINT_TYPE.MULTISTAGE_FIRST:
                 case WAYPOINT_TYPE.MULTISTAGE_MIDDLE:
                 case WAYPOINT_TYPE.MULTISTAGE_LAST:
-                    return "STG";
-                case WAYPOINT_TYPE.VIRTUAL_STAGE:
-                    return "QST";
+                    return "S";
                 case WAYPOINT_TYPE.TRAIL:
-                    return "TRH";
-                case WAYPOINT_TYPE.FINAL:
-                    return "FIN";
+                    return "T";
                 case WAYPOINT_TYPE.USER_WAYPOINT:
                     return "USR";
                 case WAYPOINT_TYPE.OWNWAYPOINT:
@@ -34,6 +33,8 @@ namespace ch.taldevik.GPXLib
                     return "WMK";
                 case WAYPOINT_TYPE.WEGPUNKE:
                     return "WPT";
+                case WAYPOINT_TYPE.NONE:
+                    return "BLA";
                 default:
                     return "GC" + (int)type;
             }

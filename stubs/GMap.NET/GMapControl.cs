@@ -33,7 +33,7 @@ namespace GMap.NET.WindowsForms
         {
             DoubleBuffered = true;
             BackColor = Color.WhiteSmoke;
-            Overlays.CollectionChanged += (s, e) => { foreach (GMapOverlay overlay in Overlays) overlay.Control = this; Invalidate(); };
+            Overlays.CollectionChanged += (s, e) => { foreach (GMapOverlay overlay in e.NewItems ?? new GMapOverlay[0]) overlay.Control = this; Invalidate(); };
         }
 
         public ObservableCollection<GMapOverlay> Overlays { get; } = new ObservableCollection<GMapOverlay>();

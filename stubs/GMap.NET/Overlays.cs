@@ -13,8 +13,8 @@ namespace GMap.NET.WindowsForms
         public GMapOverlay(string id)
         {
             Id = id;
-            Markers.CollectionChanged += (s, e) => { foreach (GMapMarker marker in Markers) marker.Overlay = this; Control?.Invalidate(); };
-            Routes.CollectionChanged += (s, e) => { foreach (GMapRoute route in Routes) route.Overlay = this; Control?.Invalidate(); };
+            Markers.CollectionChanged += (s, e) => { foreach (GMapMarker marker in e.NewItems ?? new GMapMarker[0]) marker.Overlay = this; Control?.Invalidate(); };
+            Routes.CollectionChanged += (s, e) => { foreach (GMapRoute route in e.NewItems ?? new GMapRoute[0]) route.Overlay = this; Control?.Invalidate(); };
         }
 
         public string Id { get; }

@@ -30,7 +30,7 @@ namespace Bravebex.Tests.GPXLib
                 var all = new GPXReader().ReadWaypoints(path);
                 Assert.Equal(new[] { "PK1", "GC1", "RF1", "GC2", "GC3" }, all.Select(wp => wp.Name));
 
-                var some = new GPXReader { AdditionalWaypoints = "BLA,PRK,USR" }.ReadWaypoints(path);
+                var some = new GPXReader { AdditionalWaypoints = "PF" }.ReadWaypoints(path);
                 Assert.Equal(new[] { "PK1", "GC1", "GC2", "GC3" }, some.Select(wp => wp.Name));
                 // The parent is named before it appears in the file.
                 Assert.Same(some.GetWaypoint("GC1"), some.GetWaypoint("PK1").Parent);
