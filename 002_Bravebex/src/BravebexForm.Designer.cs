@@ -27,6 +27,24 @@ namespace Bravebex
             this.markierungHinzufuegenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungenEntfernenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.inputControl = new Bravebex.Controls.InputControl();
+            this.tourMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.sichtbareCachesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.tourLeerenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.tourBerechnenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.stoppMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.routenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.offlineMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.autobahnenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.bRouterProfileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.bRouterAlternativeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.noGoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.routenLadenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.routenLoeschenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.startMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.endeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ohneStartUndEndeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.travelModeComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.markerContextMenu = new System.Windows.Forms.ContextMenuStrip();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
@@ -38,7 +56,7 @@ namespace Bravebex
             // 
             // menuStrip
             // 
-            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem });
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem });
             this.menuStrip.Name = "menuStrip";
             // 
             // dateiMenuItem
@@ -89,10 +107,127 @@ namespace Bravebex
             this.markierungenEntfernenMenuItem.Text = "Alle &entfernen";
             this.markierungenEntfernenMenuItem.Click += new System.EventHandler(this.markierungenEntfernenMenuItem_Click);
             // 
+            // tourMenuItem
+            // 
+            this.tourMenuItem.Name = "tourMenuItem";
+            this.tourMenuItem.Text = "&Tour";
+            // 
+            // sichtbareCachesMenuItem
+            // 
+            this.sichtbareCachesMenuItem.Name = "sichtbareCachesMenuItem";
+            this.sichtbareCachesMenuItem.Text = "Sichtbare Caches &aufnehmen";
+            this.sichtbareCachesMenuItem.Click += new System.EventHandler(this.sichtbareCachesMenuItem_Click);
+            // 
+            // tourLeerenMenuItem
+            // 
+            this.tourLeerenMenuItem.Name = "tourLeerenMenuItem";
+            this.tourLeerenMenuItem.Text = "Tour &leeren";
+            this.tourLeerenMenuItem.Click += new System.EventHandler(this.tourLeerenMenuItem_Click);
+            // 
+            // tourBerechnenMenuItem
+            // 
+            this.tourBerechnenMenuItem.Name = "tourBerechnenMenuItem";
+            this.tourBerechnenMenuItem.Text = "Tour &berechnen";
+            this.tourBerechnenMenuItem.Click += new System.EventHandler(this.tourBerechnenMenuItem_Click);
+            // 
+            // stoppMenuItem
+            // 
+            this.stoppMenuItem.Name = "stoppMenuItem";
+            this.stoppMenuItem.Text = "&Stopp";
+            this.stoppMenuItem.Click += new System.EventHandler(this.stoppMenuItem_Click);
+            // 
+            // routenMenuItem
+            // 
+            this.routenMenuItem.Name = "routenMenuItem";
+            this.routenMenuItem.Text = "&Routen";
+            // 
+            // offlineMenuItem
+            // 
+            this.offlineMenuItem.Name = "offlineMenuItem";
+            this.offlineMenuItem.Text = "&Offline (nur gespeicherte Routen)";
+            this.offlineMenuItem.Click += new System.EventHandler(this.offlineMenuItem_Click);
+            // 
+            // autobahnenMenuItem
+            // 
+            this.autobahnenMenuItem.Name = "autobahnenMenuItem";
+            this.autobahnenMenuItem.Text = "&Autobahnen meiden";
+            this.autobahnenMenuItem.Click += new System.EventHandler(this.autobahnenMenuItem_Click);
+            // 
+            // bRouterProfileMenuItem
+            // 
+            this.bRouterProfileMenuItem.Name = "bRouterProfileMenuItem";
+            this.bRouterProfileMenuItem.Text = "BRouter-&Profil";
+            // 
+            // bRouterAlternativeMenuItem
+            // 
+            this.bRouterAlternativeMenuItem.Name = "bRouterAlternativeMenuItem";
+            this.bRouterAlternativeMenuItem.Text = "BRouter-Al&ternative";
+            // 
+            // noGoMenuItem
+            // 
+            this.noGoMenuItem.Name = "noGoMenuItem";
+            this.noGoMenuItem.Text = "&No-Go-Punkte aus den Wegpunkten";
+            // 
+            // routenLadenMenuItem
+            // 
+            this.routenLadenMenuItem.Name = "routenLadenMenuItem";
+            this.routenLadenMenuItem.Text = "Routen des Tourgebiets &laden";
+            this.routenLadenMenuItem.Click += new System.EventHandler(this.routenLadenMenuItem_Click);
+            // 
+            // routenLoeschenMenuItem
+            // 
+            this.routenLoeschenMenuItem.Name = "routenLoeschenMenuItem";
+            this.routenLoeschenMenuItem.Text = "Gespeicherte Routen im sichtbaren Gebiet &löschen";
+            this.routenLoeschenMenuItem.Click += new System.EventHandler(this.routenLoeschenMenuItem_Click);
+            // 
+            // startMenuItem
+            // 
+            this.startMenuItem.Name = "startMenuItem";
+            this.startMenuItem.Text = "&Start der Tour";
+            this.startMenuItem.Click += new System.EventHandler(this.startMenuItem_Click);
+            // 
+            // endeMenuItem
+            // 
+            this.endeMenuItem.Name = "endeMenuItem";
+            this.endeMenuItem.Text = "&Ende der Tour";
+            this.endeMenuItem.Click += new System.EventHandler(this.endeMenuItem_Click);
+            // 
+            // ohneStartUndEndeMenuItem
+            // 
+            this.ohneStartUndEndeMenuItem.Name = "ohneStartUndEndeMenuItem";
+            this.ohneStartUndEndeMenuItem.Text = "&Ohne Start und Ende";
+            this.ohneStartUndEndeMenuItem.Click += new System.EventHandler(this.ohneStartUndEndeMenuItem_Click);
+            this.tourMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                this.sichtbareCachesMenuItem, this.tourLeerenMenuItem, new System.Windows.Forms.ToolStripSeparator(), this.tourBerechnenMenuItem, this.stoppMenuItem,
+                new System.Windows.Forms.ToolStripSeparator(), this.routenMenuItem });
+            this.routenMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                this.offlineMenuItem, this.autobahnenMenuItem, this.bRouterProfileMenuItem, this.bRouterAlternativeMenuItem, this.noGoMenuItem,
+                new System.Windows.Forms.ToolStripSeparator(), this.routenLadenMenuItem, this.routenLoeschenMenuItem });
+            this.offlineMenuItem.CheckOnClick = true;
+            this.autobahnenMenuItem.CheckOnClick = true;
+            this.autobahnenMenuItem.Checked = true;
+            this.noGoMenuItem.CheckOnClick = true;
+            foreach (string profile in new[] { "trekking", "fastbike", "shortest", "hiking-beta", "car-fast" })
+                this.bRouterProfileMenuItem.DropDownItems.Add(new System.Windows.Forms.ToolStripMenuItem(profile, null, this.bRouterProfilMenuItem_Click) { Checked = profile == "trekking" });
+            for (int alternative = 0; alternative < 4; alternative++)
+                this.bRouterAlternativeMenuItem.DropDownItems.Add(new System.Windows.Forms.ToolStripMenuItem(alternative.ToString(), null, this.bRouterAlternativeMenuItem_Click) { Checked = alternative == 0 });
+            // 
+            // markerContextMenu
+            // 
+            this.markerContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.startMenuItem, this.endeMenuItem, this.ohneStartUndEndeMenuItem });
+            this.markerContextMenu.Name = "markerContextMenu";
+            // 
+            // travelModeComboBox
+            // 
+            this.travelModeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.travelModeComboBox.Name = "travelModeComboBox";
+            this.travelModeComboBox.Size = new System.Drawing.Size(180, 23);
+            // 
             // toolStrip
             // 
             this.inputControl.Size = new System.Drawing.Size(700, 21);
             this.toolStrip.Items.Add(new ControlHost(this.inputControl));
+            this.toolStrip.Items.Add(this.travelModeComboBox);
             this.toolStrip.Name = "toolStrip";
             // 
             // statusStrip
@@ -143,6 +278,24 @@ namespace Bravebex
         private System.Windows.Forms.ToolStripMenuItem markierungHinzufuegenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungenEntfernenMenuItem;
         private Bravebex.Controls.InputControl inputControl;
+        private System.Windows.Forms.ToolStripMenuItem tourMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem sichtbareCachesMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem tourLeerenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem tourBerechnenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem stoppMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem routenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem offlineMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem autobahnenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem bRouterProfileMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem bRouterAlternativeMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem noGoMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem routenLadenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem routenLoeschenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem startMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem endeMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ohneStartUndEndeMenuItem;
+        private System.Windows.Forms.ToolStripComboBox travelModeComboBox;
+        private System.Windows.Forms.ContextMenuStrip markerContextMenu;
         private System.Windows.Forms.ToolStrip toolStrip;
         private System.Windows.Forms.StatusStrip statusStrip;
         private System.Windows.Forms.ToolStripStatusLabel statusLabel;

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using System.Xml;
 using AMS.Profile;
 using Bravebex.Dialogs;
+using Bravebex.Utils;
 using ch.taldevik.GPXLib;
 using GMap.NET;
 using GMap.NET.CacheProviders;
@@ -32,6 +33,11 @@ namespace Bravebex
         private readonly BackgroundWorker placementWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
         private bool placementPending;
         private readonly IDictionary<Markierung, string> markierungen = new Dictionary<Markierung, string>();
+        private readonly GMapOverlay routesOverlay = new GMapOverlay("routes");
+        private readonly BackgroundWorker tourWorker = new BackgroundWorker();
+        private readonly TRAVEL_MODE[] travelModes = ((TRAVEL_MODE[])Enum.GetValues(typeof(TRAVEL_MODE))).Where(m => m != TRAVEL_MODE.BEELINE_ERROR).ToArray();
+        private Waypoint startDerTour, endeDerTour;
+        private GCMarker clickedMarker;
 
         public BravebexForm()
         {
@@ -40,6 +46,7 @@ namespace Bravebex
             gMapControl.MapProvider = GMapProviders.OpenStreetMap;
             gMapControl.Position = new PointLatLng(46.8, 8.2);
             gMapControl.Zoom = 8;
+            gMapControl.Overlays.Add(routesOverlay);
             gMapControl.Overlays.Add(cachesOverlay);
             labelsOverlay.Markers.Add(new GCLabelsMarker(cachesOverlay));
             gMapControl.Overlays.Add(labelsOverlay);
@@ -48,6 +55,15 @@ namespace Bravebex
             placementWorker.DoWork += (sender, e) => PlacementManager.Instance.Run(e);
             placementWorker.RunWorkerCompleted += placementWorker_RunWorkerCompleted;
             inputControl.ReloadRequested += (sender, e) => LoadFile();
+            gMapControl.OnMarkerClick += gMapControl_OnMarkerClick;
+            gMapControl.OnRouteEnter += route => SetRouteTooltip(route as DrawableRoute, true);
+            gMapControl.OnRouteLeave += route => SetRouteTooltip(route as DrawableRoute, false);
+            tourWorker.DoWork += tourWorker_DoWork;
+            tourWorker.RunWorkerCompleted += tourWorker_RunWorkerCompleted;
+            travelModeComboBox.Items.AddRange(travelModes.Select(m => (object)m.GetDescription()).ToArray());
+            travelModeComboBox.SelectedIndex = 0;
+            using (Graphics g = CreateGraphics())
+                ZoomFactor = g.DpiX / 96f;
 
             Profile pp = FormHelper.GetProfile();
             LoadHistory(pp);
@@ -55,6 +71,30 @@ namespace Bravebex
             LoadMarkierungen(pp);
             CommandLineArgument = DecodeArguments(Environment.GetCommandLineArgs(), 1);
         }
+
+        /// <summary>
+        /// Wird gesetzt, um eine laufende Berechnung der Tour anzuhalten.
+        /// </summary>
+        public volatile bool BravebexHalt;
+
+        /// <summary>
+        /// Massstab der Schrift (Bildschirmauflösung, 1 bei 96 dpi)
+        /// </summary>
+        public float ZoomFactor { get; private set; }
+
+        /// <summary>
+        /// Die gewählte Art der Routen
+        /// </summary>
+        public TRAVEL_MODE TravelMode
+        {
+            get { return travelModes[travelModeComboBox.SelectedIndex]; }
+            set { travelModeComboBox.SelectedIndex = Array.IndexOf(travelModes, value); }
+        }
+
+        /// <summary>
+        /// Die zuletzt berechnete Tour
+        /// </summary>
+        public Tour Tour { get; private set; }
 
         /// <summary>
         /// Die Marker der geladenen Waypoints
@@ -106,6 +146,200 @@ namespace Bravebex
             statusLabel.Text = Waypoints.Count + " Wegpunkte aus " + inputControl.Filename;
             PlaceLabels();
         }
+
+        #region Tour
+
+        private void gMapControl_OnMarkerClick(GMapMarker item, MouseEventArgs e)
+        {
+            GCMarker marker = item as GCMarker;
+            if (marker == null)
+                return;
+            if (e.Button == MouseButtons.Right)
+            {
+                clickedMarker = marker;
+                markerContextMenu.Show(gMapControl, e.Location);
+                return;
+            }
+            marker.Waypoint.InTour = !marker.Waypoint.InTour;
+            gMapControl.Invalidate();
+        }
+
+        private void startMenuItem_Click(object sender, EventArgs e)
+        {
+            startDerTour = clickedMarker.Waypoint;
+            startDerTour.InTour = true;
+            ShowTourStatus();
+        }
+
+        private void endeMenuItem_Click(object sender, EventArgs e)
+        {
+            endeDerTour = clickedMarker.Waypoint;
+            endeDerTour.InTour = true;
+            ShowTourStatus();
+        }
+
+        private void ohneStartUndEndeMenuItem_Click(object sender, EventArgs e)
+        {
+            startDerTour = endeDerTour = null;
+            ShowTourStatus();
+        }
+
+        private void ShowTourStatus()
+        {
+            statusLabel.Text = "Start: " + (startDerTour?.Name ?? "-") + ", Ende: " + (endeDerTour?.Name ?? "-");
+            gMapControl.Invalidate();
+        }
+
+        /// <summary>
+        /// Nimmt alle sichtbaren Caches in die Tour auf.
+        /// </summary>
+        private void sichtbareCachesMenuItem_Click(object sender, EventArgs e)
+        {
+            gMapControl.UpdateLocalPositions();
+            foreach (GCMarker marker in WpToMarker.Values.Where(m => m.IsVisible && m.Waypoint.IsCache && gMapControl.ClientRectangle.Contains(m.LocalPosition)))
+                marker.Waypoint.InTour = true;
+            gMapControl.Invalidate();
+        }
+
+        private void tourLeerenMenuItem_Click(object sender, EventArgs e)
+        {
+            foreach (Waypoint wp in Waypoints)
+                wp.InTour = false;
+            startDerTour = endeDerTour = null;
+            routesOverlay.Routes.Clear();
+            Tour = null;
+            gMapControl.Invalidate();
+        }
+
+        /// <summary>
+        /// Berechnet im Hintergrund die Tour durch die Wegpunkte der Tour und zeichnet ihre Etappen.
+        /// </summary>
+        private void tourBerechnenMenuItem_Click(object sender, EventArgs e)
+        {
+            if (tourWorker.IsBusy)
+                return;
+            Cities cities = new Cities { BravebexForm = this, TravelMode = TravelMode, StartDerTour = startDerTour, EndeDerTour = endeDerTour };
+            cities.SetWaypoints(Waypoints);
+            if (cities.Count < 2)
+            {
+                ShowError(this, "Für eine Tour braucht es mindestens zwei Wegpunkte in der Tour (Klick auf einen Cache nimmt ihn auf).");
+                return;
+            }
+            RouteManager.Instance.NoGoPoints = noGoMenuItem.Checked
+                ? Waypoints.Where(wp => wp.IsNoGoPoint).Select(wp => new NoGoPoint(wp.Lat, wp.Lon, wp.Radius)).ToList()
+                : null;
+            foreach (City city in cities)
+                cities.UpdateBoundingBox(city.Waypoint);
+            // die gespeicherten Höhen des Gebiets, die die Kosten der Routen brauchen
+            ElevationManager.Instance.LoadElevations(cities.SoutWestBorder.ToPointLatLng(), cities.NorthEastBorder.ToPointLatLng());
+            BravebexHalt = false;
+            statusLabel.Text = "Die Tour durch " + cities.Count + " Wegpunkte wird berechnet …";
+            tourWorker.RunWorkerAsync(cities);
+        }
+
+        private void tourWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            Cities cities = (Cities)e.Argument;
+            cities.CalculateCityDistances(Math.Min(10, cities.Count - 1));
+            Population population = new Population();
+            population.CreateRandomPopulation(50, cities, new ThreadSafeRandom(1), 75, cities.Count);
+            Tour tour = population.BestTour;
+            // Die Etappen der besten Tour mit den Routen der gewählten Art
+            tour.DetermineTourFitness(!BravebexHalt);
+            tour.Opt2(cities.Count, new Random(1), false);
+            tour.UpdateTotals();
+            e.Cancel = BravebexHalt;
+            e.Result = tour;
+        }
+
+        private void tourWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                ShowError(this, "Die Tour konnte nicht berechnet werden:\n" + e.Error.Message);
+                return;
+            }
+            if (e.Cancelled)
+            {
+                statusLabel.Text = "Die Berechnung der Tour wurde abgebrochen.";
+                return;
+            }
+            Tour = (Tour)e.Result;
+            routesOverlay.Routes.Clear();
+            foreach (var leg in Tour.Legs)
+                routesOverlay.Routes.Add(new DrawableRoute(this, Tour.Cities.GetRoute(leg.Item1, leg.Item2), leg.Item1, leg.Item2, leg.Item1.Name + " - " + leg.Item2.Name));
+            RouteManager routeManager = RouteManager.Instance;
+            statusLabel.Text = string.Format("Tour: {0} Wegpunkte, {1:f1} km ({2}) · Routen: {3}, davon neu {4}, Luftlinien: {5}",
+                Tour.Cities.Count, Tour.TourDistance / 1000, TravelMode.GetDescription(), routeManager.AnzahlRouten, routeManager.AnzahlErzeugteRouten, routeManager.AnzahlLuflinien);
+            gMapControl.Invalidate();
+        }
+
+        private void stoppMenuItem_Click(object sender, EventArgs e)
+        {
+            BravebexHalt = true;
+        }
+
+        /// <summary>
+        /// Der Tooltip einer Etappe, solange die Maus über ihr ist.
+        /// </summary>
+        private void SetRouteTooltip(DrawableRoute route, bool show)
+        {
+            if (route == null)
+                return;
+            GCRoute gcRoute = route.GCRoute;
+            route.TooltipText = show
+                ? string.Format("{0} → {1}\n{2:f2} km, {3:f0} min ({4})", route.FromWp.Name, route.ToWp.Name, gcRoute.RealRouteDistance / 1000, gcRoute.Duration / 60, gcRoute.TravelMode.GetDescription())
+                : null;
+            gMapControl.Invalidate();
+        }
+
+        private void offlineMenuItem_Click(object sender, EventArgs e)
+        {
+            RouteManager.Instance.OfflineMode = offlineMenuItem.Checked;
+        }
+
+        private void autobahnenMenuItem_Click(object sender, EventArgs e)
+        {
+            RouteManager.Instance.AvoidHighways = autobahnenMenuItem.Checked;
+        }
+
+        private void bRouterProfilMenuItem_Click(object sender, EventArgs e)
+        {
+            foreach (ToolStripMenuItem item in bRouterProfileMenuItem.DropDownItems)
+                item.Checked = item == sender;
+            RouteManager.Instance.BRouterProfile = ((ToolStripMenuItem)sender).Text;
+        }
+
+        private void bRouterAlternativeMenuItem_Click(object sender, EventArgs e)
+        {
+            foreach (ToolStripMenuItem item in bRouterAlternativeMenuItem.DropDownItems)
+                item.Checked = item == sender;
+            RouteManager.Instance.BRouterAlternative = int.Parse(((ToolStripMenuItem)sender).Text);
+        }
+
+        /// <summary>
+        /// Lädt die gespeicherten Routen im Gebiet der Wegpunkte der Tour in den Speicher.
+        /// </summary>
+        private void routenLadenMenuItem_Click(object sender, EventArgs e)
+        {
+            List<Waypoint> inTour = Waypoints.Where(wp => wp.InTour).ToList();
+            if (inTour.Count == 0)
+                return;
+            RouteManager.Instance.LoadRoutes(new PointLatLng(inTour.Min(wp => wp.Lat), inTour.Min(wp => wp.Lon)), new PointLatLng(inTour.Max(wp => wp.Lat), inTour.Max(wp => wp.Lon)), TravelMode);
+            statusLabel.Text = RouteManager.Instance.AnzahlRouten + " Routen geladen";
+        }
+
+        /// <summary>
+        /// Löscht die gespeicherten Routen der gewählten Art, deren Anfang und Ende im sichtbaren Gebiet liegen.
+        /// </summary>
+        private void routenLoeschenMenuItem_Click(object sender, EventArgs e)
+        {
+            RectLatLng area = gMapControl.ViewArea;
+            int deleted = RouteManager.Instance.DeleteRoutes(area.LocationTopLeft, area.LocationRightBottom, TravelMode);
+            statusLabel.Text = deleted + " gespeicherte Routen gelöscht";
+        }
+
+        #endregion
 
         #region Labels
 

@@ -106,6 +106,12 @@ namespace Bravebex
                 }
             }
 
+            if (Waypoint.InTour)
+            {
+                using (Pen tourPen = new Pen(Color.Magenta, 3))
+                    g.DrawEllipse(tourPen, LocalPosition.X - Size.Width / 2 - 3, LocalPosition.Y - Size.Height / 2 - 3, Size.Width + 6, Size.Height + 6);
+            }
+
             foreach (Markierung markierung in Markierungen)
             {
                 int groesse = markierung.Groesse;

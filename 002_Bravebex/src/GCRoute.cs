@@ -26,8 +26,8 @@ namespace Bravebex
         private double beelineRouteWeight;
         protected ROUTE_SOURCE routeSource;
         protected bool startIsExtended = false, endeIsExtended = false;
-        public static double SteigungsKorrekturHoch;     // = 6.0 * 0.66; // z.B. 6m Höhenunterschied entsprechen 0.66km (gehen tut man nie steigungsfrei)
-        public static double SteigungsKorrekturRunter;   // = 6.0 * 0.33; // z.B. 6m Höhenunterschied entsprechen 0.33km
+        public static double SteigungsKorrekturHoch = 6.0 * 0.66; // z.B. 6m Höhenunterschied entsprechen 0.66km (gehen tut man nie steigungsfrei)
+        public static double SteigungsKorrekturRunter = 6.0 * 0.33; // z.B. 6m Höhenunterschied entsprechen 0.33km
 
         static IEnumerable<PointLatLng> MakeList(PointLatLng p1, PointLatLng p2, int zoomLevel, TRAVEL_MODE desiredTravelMode)
         {

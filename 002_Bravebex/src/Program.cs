@@ -32,6 +32,10 @@ namespace Bravebex {
                       args.Length > 0 && args[0].ToLower() == "gefundenvon" ) {
                 StartGefundenVon( args );
             }
+            else if ( Application.ExecutablePath.ToLower().EndsWith( "routeimporter.exe" ) ||
+                      args.Length > 0 && args[0].ToLower() == "routeimporter" ) {
+                RouteImporter.Main( args );
+            }
             else {
                 StartGCRouter( args );
             }

@@ -67,7 +67,7 @@ namespace Bravebex {
                     double distance = Math.Round( p.Distance, 1, MidpointRounding.AwayFromZero );
                     double duration = Math.Round( p.Duration );
 
-                    SQLiteRouteCache.InsertRoute( tr, start.Lat, start.Lon, end.Lat, end.Lon, 30.0, p.PolyLine, distance, duration, 0 );
+                    SQLiteRouteCache.InsertRoute( tr, start.Lat, start.Lon, end.Lat, end.Lon, 30, p.PolyLine, distance, duration, 0 );
                 }
             }
         }

@@ -14,6 +14,8 @@ namespace GMap.NET.WindowsForms
 {
     public delegate void PositionChanged(PointLatLng point);
     public delegate void MarkerClick(GMapMarker item, MouseEventArgs e);
+    public delegate void RouteEnter(GMapRoute item);
+    public delegate void RouteLeave(GMapRoute item);
 
     public class GMapControl : UserControl
     {
@@ -28,6 +30,8 @@ namespace GMap.NET.WindowsForms
         public event PositionChanged OnPositionChanged;
         public event MethodInvoker OnMapZoomChanged;
         public event MarkerClick OnMarkerClick;
+        public event RouteEnter OnRouteEnter;
+        public event RouteLeave OnRouteLeave;
 
         public GMapControl()
         {
@@ -228,8 +232,16 @@ namespace GMap.NET.WindowsForms
                 foreach (GMapRoute route in overlay.Routes)
                 {
                     bool over = route.IsVisible && route.IsHitTestVisible && route.graphicsPath != null && route.graphicsPath.IsOutlineVisible(e.Location, route.Stroke);
-                    changed |= over != route.IsMouseOver;
-                    route.IsMouseOver = over;
+                    if (over != route.IsMouseOver)
+                    {
+                        route.IsMouseOver = over;
+                        if (over)
+                            OnRouteEnter?.Invoke(route);
+                        else
+                            OnRouteLeave?.Invoke(route);
+                    }
+                    // the route's tooltip follows the mouse
+                    changed |= over;
                 }
             }
             if (changed)

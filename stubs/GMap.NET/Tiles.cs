@@ -139,7 +139,7 @@ namespace GMap.NET.CacheProviders
 
         private SQLiteConnection Open()
         {
-            SQLiteConnection connection = new SQLiteConnection("Data Source=\"" + db + "\";Pooling=True");
+            SQLiteConnection connection = new SQLiteConnection("Data Source=\"" + db + "\";Pooling=False");
             connection.Open();
             return connection;
         }

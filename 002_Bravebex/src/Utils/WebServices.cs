@@ -17,5 +17,11 @@ namespace Bravebex.Utils
 
         /// <summary>Google Geocoding</summary>
         public static string GoogleMaps => Get("GoogleMaps", "https://maps.google.com");
+
+        /// <summary>GraphHopper Routing</summary>
+        public static string GraphHopper => Get("GraphHopper", "https://graphhopper.com/api/1");
+
+        /// <summary>BRouter Routing</summary>
+        public static string BRouter => Get("BRouter", "https://brouter.de");
     }
 }
