@@ -107,5 +107,78 @@ namespace Bravebex.Tests.MainWindow
                 }
             }
         }
+
+        [Fact]
+        public void CachedRoutes_ArePreloadedForAnArea_AndDeletedInTheVisibleArea()
+        {
+            using (var tmp = new TempFiles())
+            using (var webServices = new WebServicesStandIn())
+            using (new RouteServices(webServices.Url))
+            using (var form = PlanTour(tmp, TRAVEL_MODE.GOOGLE_DRIVE, 3))
+            {
+                Ui.ClickMenu(form, "tourMenuItem", "routenMenuItem", "routenLadenMenuItem");
+                Assert.True(RouteManager.Instance.Preloaded);
+
+                Ui.ClickMenu(form, "tourMenuItem", "routenMenuItem", "routenLoeschenMenuItem");
+
+                string status = Ui.Control<StatusStrip>(form, "statusStrip").Items[0].Text;
+                Assert.EndsWith(" gespeicherte Routen gelöscht", status);
+                Assert.True(int.Parse(status.Split(' ')[0]) >= 6);
+                var leg = form.Tour.Legs[0];
+                Assert.Null(RouteManager.Instance.sqLiteRouteCache.GetRoute(leg.Item1.ToPointLatLng(), leg.Item2.ToPointLatLng(), TRAVEL_MODE.GOOGLE_DRIVE, 1));
+            }
+        }
+
+        [Fact]
+        public void RouteImporter_ImportsOldRouteFiles()
+        {
+            using (var run = new ProgramRun())
+            {
+                string folder = Path.Combine(run.DataPath, "Cache", "RouteCache");
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "saddr=@47.0,8.0&daddr=@47.1,8.1.drag"),
+                    "{tooltipHtml:\" (12.3\\x26#160;km / 1 hour 5 mins)\",polylines:[{id:\"route0\",points:\"_ajgHo}|o@_pR_pR\",levels:\"BB\",numLevels:4,zoomFactor:16}]}");
+
+                Assert.True(run.Start("routeimporter").WaitForExit(30000));
+
+                using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(run.DataPath, "Cache", "RouteDB.db3")))
+                {
+                    connection.Open();
+                    var reader = new SQLiteCommand("SELECT startLat, endLon, travelMode, polyLine, distance, duration FROM Route", connection).ExecuteReader();
+                    Assert.True(reader.Read());
+                    Assert.Equal(new object[] { 47.0, 8.1, 30L, "_ajgHo}|o@_pR_pR", 12300.0, 3900.0 }, Enumerable.Range(0, 6).Select(reader.GetValue));
+                }
+            }
+        }
+
+        [Fact]
+        public void AFailingRouteService_GivesBeelineErrorLegs_AndTheTourIsPlanned()
+        {
+            using (var tmp = new TempFiles())
+            using (new RouteServices("http://127.0.0.1:9"))
+            using (var form = PlanTour(tmp, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, 3))
+            {
+                AssertRoundTripThroughAll(form.Tour, 3);
+                Assert.All(form.Tour.Legs, leg => Assert.Equal(TRAVEL_MODE.BEELINE_ERROR, form.Tour.Cities.GetRoute(leg.Item1, leg.Item2).TravelMode));
+            }
+        }
+
+        [Fact]
+        public void Optimum_TakesTheBestRouteOfTheServices()
+        {
+            using (var webServices = new WebServicesStandIn())
+            using (new RouteServices(webServices.Url))
+            {
+                FormHelper.GetProfile().SetValue("WebServices", "GraphHopper", "http://127.0.0.1:9");
+                var from = new PointLatLng(46.5, 7.5);
+                var to = new PointLatLng(46.51, 7.53);
+
+                GCRoute best = RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.FOOT_OPTIMUM, true);
+
+                // GraphHopper fails and gives a beeline at ten times its length; Google or Bing wins.
+                Assert.Contains(best.TravelMode, new[] { TRAVEL_MODE.GOOGLE_WALK, TRAVEL_MODE.BING_FOOT });
+                Assert.Equal(TRAVEL_MODE.BEELINE_ERROR, RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GRAPHHOPPER_FOOT, true).TravelMode);
+            }
+        }
     }
 }
