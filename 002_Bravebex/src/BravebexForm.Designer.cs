@@ -32,6 +32,7 @@ namespace Bravebex
             this.tourLeerenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.tourBerechnenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.stoppMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.hoehenprofilMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.routenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.offlineMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.autobahnenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -198,8 +199,11 @@ namespace Bravebex
             this.ohneStartUndEndeMenuItem.Text = "&Ohne Start und Ende";
             this.ohneStartUndEndeMenuItem.Click += new System.EventHandler(this.ohneStartUndEndeMenuItem_Click);
             this.tourMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.sichtbareCachesMenuItem, this.tourLeerenMenuItem, new System.Windows.Forms.ToolStripSeparator(), this.tourBerechnenMenuItem, this.stoppMenuItem,
+                this.sichtbareCachesMenuItem, this.tourLeerenMenuItem, new System.Windows.Forms.ToolStripSeparator(), this.tourBerechnenMenuItem, this.stoppMenuItem, this.hoehenprofilMenuItem,
                 new System.Windows.Forms.ToolStripSeparator(), this.routenMenuItem });
+            this.hoehenprofilMenuItem.Name = "hoehenprofilMenuItem";
+            this.hoehenprofilMenuItem.Text = "&Höhenprofil…";
+            this.hoehenprofilMenuItem.Click += new System.EventHandler(this.hoehenprofilMenuItem_Click);
             this.routenMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 this.offlineMenuItem, this.autobahnenMenuItem, this.bRouterProfileMenuItem, this.bRouterAlternativeMenuItem, this.noGoMenuItem,
                 new System.Windows.Forms.ToolStripSeparator(), this.routenLadenMenuItem, this.routenLoeschenMenuItem });
@@ -283,6 +287,7 @@ namespace Bravebex
         private System.Windows.Forms.ToolStripMenuItem tourLeerenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem tourBerechnenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem stoppMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem hoehenprofilMenuItem;
         private System.Windows.Forms.ToolStripMenuItem routenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem offlineMenuItem;
         private System.Windows.Forms.ToolStripMenuItem autobahnenMenuItem;

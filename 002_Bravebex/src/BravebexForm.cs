@@ -122,9 +122,24 @@ namespace Bravebex
                 return;
             }
             Waypoints = waypoints;
+            AddElevations(() => ElevationManager.Instance.AddElevations(Waypoints));
             ShowWaypoints();
             inputControl.AddFilenameAndFilterToHistory();
             SaveHistory(FormHelper.GetProfile());
+        }
+
+        /// <summary>
+        /// Holt Höhen; ist der Höhendienst nicht erreichbar, bleiben die Höhen offen.
+        /// </summary>
+        private static void AddElevations(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (System.Net.WebException)
+            {
+            }
         }
 
         private void ShowWaypoints()
@@ -265,12 +280,15 @@ namespace Bravebex
                 return;
             }
             Tour = (Tour)e.Result;
+            AddElevations(() => ElevationManager.Instance.GetElevationsAlongRoutes(Tour.Legs.Select(leg => Tour.Cities.GetRoute(leg.Item1, leg.Item2)).ToList()));
+            Tour.UpdateTotals();
             routesOverlay.Routes.Clear();
             foreach (var leg in Tour.Legs)
                 routesOverlay.Routes.Add(new DrawableRoute(this, Tour.Cities.GetRoute(leg.Item1, leg.Item2), leg.Item1, leg.Item2, leg.Item1.Name + " - " + leg.Item2.Name));
             RouteManager routeManager = RouteManager.Instance;
-            statusLabel.Text = string.Format("Tour: {0} Wegpunkte, {1:f1} km ({2}) · Routen: {3}, davon neu {4}, Luftlinien: {5}",
-                Tour.Cities.Count, Tour.TourDistance / 1000, TravelMode.GetDescription(), routeManager.AnzahlRouten, routeManager.AnzahlErzeugteRouten, routeManager.AnzahlLuflinien);
+            statusLabel.Text = string.Format("Tour: {0} Wegpunkte, {1:f1} km, +{6:f0} m/-{7:f0} m ({2}) · Routen: {3}, davon neu {4}, Luftlinien: {5}",
+                Tour.Cities.Count, Tour.TourDistance / 1000, TravelMode.GetDescription(), routeManager.AnzahlRouten, routeManager.AnzahlErzeugteRouten, routeManager.AnzahlLuflinien,
+                Tour.TotalAufstieg, Tour.TotalAbstieg);
             gMapControl.Invalidate();
         }
 
@@ -296,6 +314,25 @@ namespace Bravebex
         private void offlineMenuItem_Click(object sender, EventArgs e)
         {
             RouteManager.Instance.OfflineMode = offlineMenuItem.Checked;
+            ElevationManager.Instance.OfflineMode = offlineMenuItem.Checked;
+        }
+
+        /// <summary>
+        /// Zeigt das Höhenprofil der berechneten Tour.
+        /// </summary>
+        private void hoehenprofilMenuItem_Click(object sender, EventArgs e)
+        {
+            if (Tour == null)
+            {
+                ShowError(this, "Zuerst eine Tour berechnen.");
+                return;
+            }
+            ElevationForm elevationForm = new ElevationForm();
+            elevationForm.BeginInit();
+            elevationForm.Tour = Tour;
+            elevationForm.TravelMode = Tour.Cities.TravelMode;
+            elevationForm.EndInit();
+            elevationForm.Show(this);
         }
 
         private void autobahnenMenuItem_Click(object sender, EventArgs e)

@@ -32,6 +32,7 @@ public class ElevationManager
         sqLiteElevationCache = new SQLiteElevationCache(dataPath + @"Cache\Elevation.db3");
         hgtElevationModel = new HgtElevationModel();
         hgtElevationModel.BasePath = dataPath + @"dem\";
+        GoogleMaps.Elevation.Url = Utils.WebServices.GoogleMapsApis + "/maps/api/elevation/json";
     }
 
     public static ElevationManager Instance

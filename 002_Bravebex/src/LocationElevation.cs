@@ -40,13 +40,13 @@ public class LocationElevation : WGS84Coordinate
             return false;
         }
         LocationElevation wp = (LocationElevation)obj;
-        return base.Equals((object)wp) &&
+        return Lat == wp.Lat && Lon == wp.Lon &&
                elevation == wp.elevation &&
                resolution == wp.resolution;
     }
 
     public override int GetHashCode()
     {
-        return base.GetHashCode() + elevation.GetHashCode() + resolution.GetHashCode();
+        return Lat.GetHashCode() + Lon.GetHashCode() + elevation.GetHashCode() + resolution.GetHashCode();
     }
 }

@@ -163,8 +163,8 @@ namespace Bravebex
 
         /// <summary>
         /// Lat and lon are stored as text rounded to five decimals (12.3456789 becomes "12.34568"),
-        /// elevation and resolution to one. The text goes through the current culture, so a comma
-        /// decimal separator would store strings rather than numbers.
+        /// elevation and resolution to one. The text uses the invariant culture, so the REAL columns
+        /// store numbers under any culture.
         /// </summary>
         protected static void InsertElevation(DbTransaction tr, double lat, double lon, double elevation, double resolution, string source)
         {
@@ -172,10 +172,10 @@ namespace Bravebex
             {
                 cmd.Transaction = tr;
                 cmd.CommandText = "INSERT INTO elevation(lat, lon, elevation, resolution, source) VALUES(@p1, @p2, @p3, @p4, @p5)";
-                cmd.Parameters.Add(new SQLiteParameter("@p1", lat.ToString("f5")));
-                cmd.Parameters.Add(new SQLiteParameter("@p2", lon.ToString("f5")));
-                cmd.Parameters.Add(new SQLiteParameter("@p3", elevation.ToString("f1")));
-                cmd.Parameters.Add(new SQLiteParameter("@p4", resolution.ToString("f1")));
+                cmd.Parameters.Add(new SQLiteParameter("@p1", lat.ToString("f5", CultureInfo.InvariantCulture)));
+                cmd.Parameters.Add(new SQLiteParameter("@p2", lon.ToString("f5", CultureInfo.InvariantCulture)));
+                cmd.Parameters.Add(new SQLiteParameter("@p3", elevation.ToString("f1", CultureInfo.InvariantCulture)));
+                cmd.Parameters.Add(new SQLiteParameter("@p4", resolution.ToString("f1", CultureInfo.InvariantCulture)));
                 cmd.Parameters.Add(new SQLiteParameter("@p5", source));
                 cmd.ExecuteNonQuery();
             }

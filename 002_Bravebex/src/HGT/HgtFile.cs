@@ -283,9 +283,10 @@ namespace Bravebex.HGT
             {
                 var offset = 2 * (rowIndex * linearResolution + columnIndex);
                 buffer.Seek(offset, SeekOrigin.Begin);
-                // Bytes combine high first; values are read unsigned, so the data's negative and
-                // void values come out as large positive numbers.
-                return (buffer.ReadByte() << 8) + buffer.ReadByte();
+                // Bytes combine high first into a signed 16-bit sample; -32768 marks a void,
+                // which has no elevation.
+                short sample = (short)((buffer.ReadByte() << 8) | buffer.ReadByte());
+                return sample == short.MinValue ? double.NaN : sample;
             }
         }
     }

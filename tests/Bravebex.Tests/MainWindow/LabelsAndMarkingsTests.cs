@@ -17,7 +17,7 @@ namespace Bravebex.Tests.MainWindow
         public void LabelsOfCloseCaches_DoNotOverlap_WithTheMethodChosen_WhichPersists(PlacementManager.METHODE methode)
         {
             using (var tmp = new TempFiles())
-            using (var form = new BravebexForm { CommandLineArgument = "" })
+            using (var form = Ui.NewForm())
             {
                 form.Show();
                 Ui.AnsweringDialogs(() => Ui.ClickMenu(form, "beschriftungMenuItem", "labelPlatzierungMenuItem"), dialog =>
@@ -42,7 +42,7 @@ namespace Bravebex.Tests.MainWindow
         [Fact]
         public void LabelSettings_TakeEffect_AndPersist()
         {
-            using (var form = new BravebexForm { CommandLineArgument = "" })
+            using (var form = Ui.NewForm())
             {
                 form.Show();
                 try
@@ -70,7 +70,7 @@ namespace Bravebex.Tests.MainWindow
         public void AMarking_IsDrawnAroundTheCachesItsFormulaHoldsFor()
         {
             using (var tmp = new TempFiles())
-            using (var form = new BravebexForm { CommandLineArgument = "" })
+            using (var form = Ui.NewForm())
             {
                 form.Show();
                 form.OpenFromOtherInstance(tmp.Write("caches.gpx", GpxSamples.Header

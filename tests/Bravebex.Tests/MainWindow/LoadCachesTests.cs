@@ -27,7 +27,7 @@ namespace Bravebex.Tests.MainWindow
         public void GpxFile_ShowsItsCachesAsMarkers_WithLabelsAndTooltips()
         {
             using (var tmp = new TempFiles())
-            using (var form = new BravebexForm { CommandLineArgument = "" })
+            using (var form = Ui.NewForm())
             {
                 form.Show();
                 form.OpenFromOtherInstance(Gpx(tmp) + "||||*");
@@ -48,7 +48,7 @@ namespace Bravebex.Tests.MainWindow
         public void GsakDatabase_WithFilter_ShowsTheMatchingCachesAndTheirAskedWaypoints()
         {
             using (var run = new ProgramRun())
-            using (var form = new BravebexForm { CommandLineArgument = "" })
+            using (var form = Ui.NewForm())
             {
                 string db = run.MakeGsakDatabase(
                     "INSERT INTO Caches(Code, Name, CacheType, Difficulty, Terrain, Latitude, Longitude) VALUES "
@@ -72,7 +72,7 @@ namespace Bravebex.Tests.MainWindow
         {
             using (var tmp = new TempFiles())
             using (var run = new ProgramRun())
-            using (var form = new BravebexForm { CommandLineArgument = "" })
+            using (var form = Ui.NewForm())
             {
                 string db = run.MakeGsakDatabase();
                 form.Show();

@@ -39,7 +39,7 @@ namespace Bravebex.Tests.MainWindow
         {
             string gpx = tmp.Write("tour.gpx", GpxSamples.Header + string.Concat(Enumerable.Range(0, caches).Select(i =>
                 GpxSamples.Wpt("GC" + (20 + i), 47.0 + 0.01 * Math.Sin(2 * Math.PI * (i * 5 % caches) / caches), 8.0 + 0.015 * Math.Cos(2 * Math.PI * (i * 5 % caches) / caches), "Traditional Cache"))) + GpxSamples.Footer);
-            var form = new BravebexForm { CommandLineArgument = "" };
+            var form = Ui.NewForm();
             form.Show();
             form.OpenFromOtherInstance(gpx + "||||");
             form.TravelMode = mode;

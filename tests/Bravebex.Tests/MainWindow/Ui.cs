@@ -10,6 +10,13 @@ namespace Bravebex.Tests.MainWindow
     /// <summary>Drives the main window in the test's own thread.</summary>
     public static class Ui
     {
+        /// <summary>A main window that asks no elevation service, unless the test turns it on.</summary>
+        public static BravebexForm NewForm()
+        {
+            ElevationManager.Instance.OfflineMode = true;
+            return new BravebexForm { CommandLineArgument = "" };
+        }
+
         /// <summary>
         /// Runs the action; each modal window it opens is handed to answer (by default it is closed).
         /// Returns the titles of those windows.
