@@ -180,5 +180,32 @@ namespace Bravebex.Tests.MainWindow
                 Assert.Equal(TRAVEL_MODE.BEELINE_ERROR, RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GRAPHHOPPER_FOOT, true).TravelMode);
             }
         }
+
+        [Fact]
+        public void ElevationProfile_ShowsDistanceElevationsAndWalkingTime_AndPrints()
+        {
+            using (var tmp = new TempFiles())
+            using (var form = PlanTour(tmp, TRAVEL_MODE.BEELINE, 4))
+            {
+                Ui.ClickMenu(form, "tourMenuItem", "hoehenprofilMenuItem");
+                Form profile = Application.OpenForms.Cast<Form>().Single(f => f.Text.StartsWith("Höhenprofil"));
+                try
+                {
+                    Assert.Equal("Höhenprofil (Luftlinie)", profile.Text);
+                    // Four legs round the circle, each about 1.6 km as beeline.
+                    Assert.InRange(double.Parse(Ui.Control<TextBox>(profile, "textBoxDistanz").Text.TrimEnd('k', 'm')), 4.0, 8.0);
+                    Assert.Matches(@"^\+\d+m/-\d+m$", Ui.Control<TextBox>(profile, "textBoxHoehenmeter").Text);
+                    Assert.Matches(@"^\d+:\d\d$", Ui.Control<TextBox>(profile, "textBoxWanderzeit").Text);
+                    Assert.True(Ui.Control<System.Windows.Forms.DataVisualization.Charting.Chart>(profile, "elevationChart").Series[0].Points.Count > 4);
+
+                    var titles = Ui.AnsweringDialogs(() => ((ToolStripMenuItem)((MenuStrip)profile.Controls.Find("menuStripElevationForm", true).Single()).Items[0]).DropDownItems["druckenMenuItem"].PerformClick());
+                    Assert.NotEmpty(titles);
+                }
+                finally
+                {
+                    profile.Close();
+                }
+            }
+        }
     }
 }
