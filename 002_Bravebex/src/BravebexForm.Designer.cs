@@ -24,6 +24,9 @@ namespace Bravebex
             this.labelPlatzierungMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.labelAussehenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.statistikMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.tracksAnalysierenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.statistik81MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungHinzufuegenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungenEntfernenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.inputControl = new Bravebex.Controls.InputControl();
@@ -57,7 +60,16 @@ namespace Bravebex
             // 
             // menuStrip
             // 
-            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem });
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem, this.statistikMenuItem });
+            this.statistikMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.tracksAnalysierenMenuItem, this.statistik81MenuItem });
+            this.statistikMenuItem.Name = "statistikMenuItem";
+            this.statistikMenuItem.Text = "S&tatistik";
+            this.tracksAnalysierenMenuItem.Name = "tracksAnalysierenMenuItem";
+            this.tracksAnalysierenMenuItem.Text = "&Tracks analysieren…";
+            this.tracksAnalysierenMenuItem.Click += new System.EventHandler(this.tracksAnalysierenMenuItem_Click);
+            this.statistik81MenuItem.Name = "statistik81MenuItem";
+            this.statistik81MenuItem.Text = "&81er-Statistik…";
+            this.statistik81MenuItem.Click += new System.EventHandler(this.statistik81MenuItem_Click);
             this.menuStrip.Name = "menuStrip";
             // 
             // dateiMenuItem
@@ -279,6 +291,9 @@ namespace Bravebex
         private System.Windows.Forms.ToolStripMenuItem labelPlatzierungMenuItem;
         private System.Windows.Forms.ToolStripMenuItem labelAussehenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem statistikMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem tracksAnalysierenMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem statistik81MenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungHinzufuegenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungenEntfernenMenuItem;
         private Bravebex.Controls.InputControl inputControl;

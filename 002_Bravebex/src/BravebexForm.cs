@@ -34,6 +34,7 @@ namespace Bravebex
         private bool placementPending;
         private readonly IDictionary<Markierung, string> markierungen = new Dictionary<Markierung, string>();
         private readonly GMapOverlay routesOverlay = new GMapOverlay("routes");
+        private readonly GMapOverlay tracksOverlay = new GMapOverlay("tracks");
         private readonly BackgroundWorker tourWorker = new BackgroundWorker();
         private readonly TRAVEL_MODE[] travelModes = ((TRAVEL_MODE[])Enum.GetValues(typeof(TRAVEL_MODE))).Where(m => m != TRAVEL_MODE.BEELINE_ERROR).ToArray();
         private Waypoint startDerTour, endeDerTour;
@@ -46,6 +47,7 @@ namespace Bravebex
             gMapControl.MapProvider = GMapProviders.OpenStreetMap;
             gMapControl.Position = new PointLatLng(46.8, 8.2);
             gMapControl.Zoom = 8;
+            gMapControl.Overlays.Add(tracksOverlay);
             gMapControl.Overlays.Add(routesOverlay);
             gMapControl.Overlays.Add(cachesOverlay);
             labelsOverlay.Markers.Add(new GCLabelsMarker(cachesOverlay));
@@ -58,6 +60,9 @@ namespace Bravebex
             gMapControl.OnMarkerClick += gMapControl_OnMarkerClick;
             gMapControl.OnRouteEnter += route => SetRouteTooltip(route as DrawableRoute, true);
             gMapControl.OnRouteLeave += route => SetRouteTooltip(route as DrawableRoute, false);
+            gMapControl.OnRouteEnter += route => SetTrackTooltip(route as Statistic.TrackGMapRoute, true);
+            gMapControl.OnRouteLeave += route => SetTrackTooltip(route as Statistic.TrackGMapRoute, false);
+            gMapControl.MouseMove += (sender, e) => UpdateTrackReference(e.Location);
             tourWorker.DoWork += tourWorker_DoWork;
             tourWorker.RunWorkerCompleted += tourWorker_RunWorkerCompleted;
             travelModeComboBox.Items.AddRange(travelModes.Select(m => (object)m.GetDescription()).ToArray());
@@ -374,6 +379,60 @@ namespace Bravebex
             RectLatLng area = gMapControl.ViewArea;
             int deleted = RouteManager.Instance.DeleteRoutes(area.LocationTopLeft, area.LocationRightBottom, TravelMode);
             statusLabel.Text = deleted + " gespeicherte Routen gelöscht";
+        }
+
+        #endregion
+
+        #region Statistik
+
+        /// <summary>
+        /// Analysiert die Tracks von GPX-Dateien und zeigt ihre Etappen nach Geschwindigkeit.
+        /// </summary>
+        private void tracksAnalysierenMenuItem_Click(object sender, EventArgs e)
+        {
+            Statistic.TrackAnalyse trackAnalyse = new Statistic.TrackAnalyse();
+            trackAnalyse.RunUI(this);
+            ShowTracks(trackAnalyse);
+        }
+
+        /// <summary>
+        /// Zeigt die Tracks einer Analyse; eine Analyse ohne Ergebnis lässt die Karte, wie sie ist.
+        /// </summary>
+        public void ShowTracks(Statistic.TrackAnalyse trackAnalyse)
+        {
+            if (trackAnalyse.GMapRoutes == null || trackAnalyse.GMapRoutes.Count == 0)
+                return;
+            tracksOverlay.Routes.Clear();
+            foreach (GMapRoute route in trackAnalyse.GMapRoutes)
+                tracksOverlay.Routes.Add(route);
+            PointLatLng[] points = tracksOverlay.Routes.SelectMany(r => r.Points).ToArray();
+            gMapControl.SetZoomToFitRect(RectLatLng.FromLTRB(points.Min(p => p.Lng), points.Max(p => p.Lat), points.Max(p => p.Lng), points.Min(p => p.Lat)));
+        }
+
+        private void SetTrackTooltip(Statistic.TrackGMapRoute route, bool show)
+        {
+            if (route == null)
+                return;
+            route.Hilighted = show;
+            route.TooltipText = show ? route.Legs.SummaryTextHTML : null;
+            gMapControl.Invalidate();
+        }
+
+        /// <summary>
+        /// Die Etappen unter der Maus beziehen ihre Zusammenfassung auf die Mausposition.
+        /// </summary>
+        private void UpdateTrackReference(Point location)
+        {
+            foreach (Statistic.TrackGMapRoute route in tracksOverlay.Routes.OfType<Statistic.TrackGMapRoute>().Where(r => r.IsMouseOver))
+            {
+                route.Legs.ReferencePoint = gMapControl.FromLocalToLatLng(location.X, location.Y).ToWGS84();
+                route.TooltipText = route.Legs.SummaryTextHTML;
+            }
+        }
+
+        private void statistik81MenuItem_Click(object sender, EventArgs e)
+        {
+            new Statistic.Statistic813UI().Run();
         }
 
         #endregion

@@ -212,12 +212,15 @@ namespace GMap.NET.WindowsForms
                 OnMarkerClick?.Invoke(marker, e);
         }
 
+        /// <summary>
+        /// Pans while dragging, else updates which markers and routes the mouse is over; MouseMove follows.
+        /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            base.OnMouseMove(e);
             if (dragStart.HasValue)
             {
                 Position = Projection.FromPixelToLatLng(dragCenter.X - (e.X - dragStart.Value.X), dragCenter.Y - (e.Y - dragStart.Value.Y), (int)zoom);
+                base.OnMouseMove(e);
                 return;
             }
             bool changed = false;
@@ -246,6 +249,7 @@ namespace GMap.NET.WindowsForms
             }
             if (changed)
                 Invalidate();
+            base.OnMouseMove(e);
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)

@@ -78,7 +78,8 @@ namespace Bravebex.Statistic {
 				}
 			}
 
-			System.Web.UI.HtmlTextWriter htmlTextWriter = new System.Web.UI.XhtmlTextWriter(new StreamWriter(outputFileHTML));
+			// The plain HtmlTextWriter: Mono's XhtmlTextWriter fails on every attribute.
+			System.Web.UI.HtmlTextWriter htmlTextWriter = new System.Web.UI.HtmlTextWriter(new StreamWriter(outputFileHTML));
 
 			htmlTextWriter.WriteLine("<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">");
 			htmlTextWriter.AddAttribute("xmlns", "http://www.w3.org/1999/xhtml");
