@@ -25,6 +25,10 @@ namespace Bravebex
             this.labelAussehenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.statistikMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.extrasMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.infoFensterMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.dichteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.distanzkreiseMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.tracksAnalysierenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.statistik81MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungHinzufuegenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -60,7 +64,22 @@ namespace Bravebex
             // 
             // menuStrip
             // 
-            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem, this.statistikMenuItem });
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem, this.statistikMenuItem, this.extrasMenuItem });
+            this.extrasMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.infoFensterMenuItem, this.dichteMenuItem, this.distanzkreiseMenuItem });
+            this.extrasMenuItem.Name = "extrasMenuItem";
+            this.extrasMenuItem.Text = "E&xtras";
+            this.infoFensterMenuItem.Name = "infoFensterMenuItem";
+            this.infoFensterMenuItem.Text = "&Info-Fenster";
+            this.infoFensterMenuItem.CheckOnClick = true;
+            this.infoFensterMenuItem.Click += new System.EventHandler(this.infoFensterMenuItem_Click);
+            this.dichteMenuItem.Name = "dichteMenuItem";
+            this.dichteMenuItem.Text = "Cache-&Dichte anzeigen";
+            this.dichteMenuItem.CheckOnClick = true;
+            this.dichteMenuItem.Click += new System.EventHandler(this.dichteMenuItem_Click);
+            this.distanzkreiseMenuItem.Name = "distanzkreiseMenuItem";
+            this.distanzkreiseMenuItem.Text = "Di&stanzkreise";
+            this.distanzkreiseMenuItem.CheckOnClick = true;
+            this.distanzkreiseMenuItem.Click += new System.EventHandler(this.distanzkreiseMenuItem_Click);
             this.statistikMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.tracksAnalysierenMenuItem, this.statistik81MenuItem });
             this.statistikMenuItem.Name = "statistikMenuItem";
             this.statistikMenuItem.Text = "S&tatistik";
@@ -292,6 +311,10 @@ namespace Bravebex
         private System.Windows.Forms.ToolStripMenuItem labelAussehenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem statistikMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem extrasMenuItem;
+        public System.Windows.Forms.ToolStripMenuItem infoFensterMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem dichteMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem distanzkreiseMenuItem;
         private System.Windows.Forms.ToolStripMenuItem tracksAnalysierenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem statistik81MenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungHinzufuegenMenuItem;

@@ -35,6 +35,10 @@ namespace Bravebex
         private readonly IDictionary<Markierung, string> markierungen = new Dictionary<Markierung, string>();
         private readonly GMapOverlay routesOverlay = new GMapOverlay("routes");
         private readonly GMapOverlay tracksOverlay = new GMapOverlay("tracks");
+        private readonly GMapOverlay densityOverlay = new GMapOverlay("density") { IsVisibile = false };
+        private InfoForm infoForm;
+        private DistanceCircle.DistCirclesMapOverlay distCircles;
+        private bool pickDistCircleCenter;
         private readonly BackgroundWorker tourWorker = new BackgroundWorker();
         private readonly TRAVEL_MODE[] travelModes = ((TRAVEL_MODE[])Enum.GetValues(typeof(TRAVEL_MODE))).Where(m => m != TRAVEL_MODE.BEELINE_ERROR).ToArray();
         private Waypoint startDerTour, endeDerTour;
@@ -47,6 +51,7 @@ namespace Bravebex
             gMapControl.MapProvider = GMapProviders.OpenStreetMap;
             gMapControl.Position = new PointLatLng(46.8, 8.2);
             gMapControl.Zoom = 8;
+            gMapControl.Overlays.Add(densityOverlay);
             gMapControl.Overlays.Add(tracksOverlay);
             gMapControl.Overlays.Add(routesOverlay);
             gMapControl.Overlays.Add(cachesOverlay);
@@ -63,6 +68,7 @@ namespace Bravebex
             gMapControl.OnRouteEnter += route => SetTrackTooltip(route as Statistic.TrackGMapRoute, true);
             gMapControl.OnRouteLeave += route => SetTrackTooltip(route as Statistic.TrackGMapRoute, false);
             gMapControl.MouseMove += (sender, e) => UpdateTrackReference(e.Location);
+            gMapControl.MouseClick += gMapControl_MouseClick;
             tourWorker.DoWork += tourWorker_DoWork;
             tourWorker.RunWorkerCompleted += tourWorker_RunWorkerCompleted;
             travelModeComboBox.Items.AddRange(travelModes.Select(m => (object)m.GetDescription()).ToArray());
@@ -158,6 +164,8 @@ namespace Bravebex
                 cachesOverlay.Markers.Add(marker);
             }
             UpdateMarkierungen();
+            UpdateDensities();
+            infoForm?.UpdateAll();
             if (Waypoints.Count > 0)
             {
                 WGS84Coordinate sw = Waypoints.MaxSouthWest, ne = Waypoints.MaxNorthEast;
@@ -379,6 +387,101 @@ namespace Bravebex
             RectLatLng area = gMapControl.ViewArea;
             int deleted = RouteManager.Instance.DeleteRoutes(area.LocationTopLeft, area.LocationRightBottom, TravelMode);
             statusLabel.Text = deleted + " gespeicherte Routen gelöscht";
+        }
+
+        #endregion
+
+        #region Extras
+
+        /// <summary>
+        /// Für jede aktive Stufe des Profil-Abschnitts "Density" der kleinste Kreis mit so vielen Caches
+        /// </summary>
+        public BindingList<CacheDensity> MaxCacheDensities { get; } = new BindingList<CacheDensity>();
+
+        /// <summary>
+        /// Pixel je Kilometer beim aktuellen Zoom
+        /// </summary>
+        public float CalcPxResolution()
+        {
+            return (float)(1000 / gMapControl.MapProvider.Projection.GetGroundResolution((int)gMapControl.Zoom, gMapControl.Position.Lat));
+        }
+
+        /// <summary>
+        /// Berechnet die Cache-Dichten neu und zeichnet sie in ihren Farben.
+        /// </summary>
+        private void UpdateDensities()
+        {
+            Profile pp = FormHelper.GetProfile();
+            Color[] colors = { Color.Red, Color.Green, Color.Blue, Color.Fuchsia, Color.Yellow, Color.Cyan, Color.Black, Color.White };
+            int[] numbers = { 5, 10, 15, 20, 30, 50, 80, 100 };
+            int alpha = 255 * pp.GetValue("Density", "Opacity", 50) / 100;
+            List<WGS84Coordinate> caches = Waypoints.Where(wp => wp.IsCache).Cast<WGS84Coordinate>().ToList();
+            MaxCacheDensities.Clear();
+            densityOverlay.Markers.Clear();
+            for (int i = 1; i <= 8; i++)
+            {
+                if (!pp.GetValue("Density", "Active" + i, i <= 4))
+                    continue;
+                CacheDensity density = CacheDensity.Compute(caches, pp.GetValue("Density", "Number" + i, numbers[i - 1]));
+                if (density == null)
+                    continue;
+                MaxCacheDensities.Add(density);
+                densityOverlay.Markers.Add(new DensityMarker(density.Center.ToPointLatLng(), gMapControl)
+                {
+                    Radius = density.Radius,
+                    Color = Color.FromArgb(alpha, Color.FromArgb(pp.GetValue("Density", "Color" + i, colors[i - 1].ToArgb())))
+                });
+            }
+            // über oder unter den Caches
+            gMapControl.Overlays.Remove(densityOverlay);
+            gMapControl.Overlays.Insert(pp.GetValue("Density", "DensityInForeground", false) ? gMapControl.Overlays.IndexOf(cachesOverlay) + 1 : 0, densityOverlay);
+        }
+
+        private void dichteMenuItem_Click(object sender, EventArgs e)
+        {
+            densityOverlay.IsVisibile = dichteMenuItem.Checked;
+            gMapControl.Invalidate();
+        }
+
+        private void infoFensterMenuItem_Click(object sender, EventArgs e)
+        {
+            if (infoFensterMenuItem.Checked)
+            {
+                if (infoForm == null)
+                    infoForm = new InfoForm();
+                infoForm.BravebexForm = this;
+                infoForm.Show(this);
+            }
+            else
+                infoForm?.Hide();
+        }
+
+        /// <summary>
+        /// Zeigt die Distanzkreise; der nächste Klick auf die Karte setzt ihren Mittelpunkt.
+        /// </summary>
+        private void distanzkreiseMenuItem_Click(object sender, EventArgs e)
+        {
+            if (distanzkreiseMenuItem.Checked)
+            {
+                distCircles = new DistanceCircle.DistCirclesMapOverlay(this, FormHelper.GetProfile());
+                gMapControl.Overlays.Add(distCircles);
+                pickDistCircleCenter = true;
+                statusLabel.Text = "Ein Klick auf die Karte setzt den Mittelpunkt der Distanzkreise.";
+            }
+            else
+            {
+                gMapControl.Overlays.Remove(distCircles);
+                pickDistCircleCenter = false;
+            }
+        }
+
+        private void gMapControl_MouseClick(object sender, MouseEventArgs e)
+        {
+            if (!pickDistCircleCenter || e.Button != MouseButtons.Left)
+                return;
+            pickDistCircleCenter = false;
+            distCircles.UpdateCenter(gMapControl.FromLocalToLatLng(e.X, e.Y));
+            gMapControl.Invalidate();
         }
 
         #endregion

@@ -16,5 +16,11 @@ namespace Bravebex.Properties
         }
 
         internal static CultureInfo Culture { get; set; }
+
+        /// <summary>Symbol der Kopieren-Knöpfe (20×20)</summary>
+        internal static System.Drawing.Bitmap clipboard20
+        {
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("clipboard20", Culture); }
+        }
     }
 }

@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Bravebex.Tests.GPXLib;
+using ch.taldevik.GPXLib;
+using GMap.NET;
+using GMap.NET.WindowsForms;
+using Xunit;
+
+namespace Bravebex.Tests.MainWindow
+{
+    public class ExtrasTests
+    {
+        /// <summary>A 0.01° square of four caches, a fifth in its middle and a sixth far away.</summary>
+        private static string Caches(TempFiles tmp)
+        {
+            return tmp.Write("dichte.gpx", GpxSamples.Header
+                + GpxSamples.Wpt("GC1", 47.00, 8.00, "Traditional Cache") + GpxSamples.Wpt("GC2", 47.01, 8.00, "Traditional Cache")
+                + GpxSamples.Wpt("GC3", 47.00, 8.01, "Traditional Cache") + GpxSamples.Wpt("GC4", 47.01, 8.01, "Traditional Cache")
+                + GpxSamples.Wpt("GC5", 47.005, 8.005, "Multi-cache") + GpxSamples.Wpt("GC6", 47.2, 8.3, "Traditional Cache")
+                + GpxSamples.Footer) + "||||";
+        }
+
+        private static void Click(GMapControl map, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
+
+        [Fact]
+        public void InfoWindow_ShowsCountsCornersMidpointCentroidAndDensities_AndCopies()
+        {
+            using (var tmp = new TempFiles())
+            using (var form = Ui.NewForm())
+            {
+                form.Show();
+                form.OpenFromOtherInstance(Caches(tmp));
+                Ui.ClickMenu(form, "extrasMenuItem", "infoFensterMenuItem");
+                Form info = Application.OpenForms.Cast<Form>().Single(f => f is Bravebex.Dialogs.InfoForm);
+
+                Assert.Equal("6", Ui.Control<TextBox>(info, "textBoxAnazhlWegpunkte").Text);
+                Assert.Equal(new WGS84Coordinate(47, 8).ToGCString(), Ui.Control<TextBox>(info, "textBoxSoutWestBorder").Text);
+                Assert.Equal(new WGS84Coordinate(47.2, 8.3).ToGCString(), Ui.Control<TextBox>(info, "textBoxNorthEastBorder").Text);
+                Assert.Equal(new WGS84Coordinate(47.1, 8.15).ToGCString(), Ui.Control<TextBox>(info, "textBoxMittelpunkt").Text);
+                Assert.Equal(new WGS84Coordinate(47.0375, 8.0541667).ToGCString(), Ui.Control<TextBox>(info, "textBoxSchwerpunkt").Text);
+                Assert.Equal(1, Ui.Control<DataGridView>(info, "dataGridViewCacheDichte").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+
+                Ui.Control<Button>(info, "buttonClipboardNE").PerformClick();
+                Assert.Equal(new WGS84Coordinate(47.2, 8.3).ToGCString(), Clipboard.GetText());
+
+                info.Close();
+                Assert.False(((ToolStripMenuItem)((ToolStripMenuItem)form.MainMenuStrip.Items["extrasMenuItem"]).DropDownItems["infoFensterMenuItem"]).Checked);
+            }
+        }
+
+        [Fact]
+        public void Densities_AreTheSmallestCirclesOfTheConfiguredNumbers_AndAreDrawn()
+        {
+            using (var tmp = new TempFiles())
+            using (var form = Ui.NewForm())
+            {
+                form.Show();
+                form.OpenFromOtherInstance(Caches(tmp));
+                Ui.ClickMenu(form, "extrasMenuItem", "dichteMenuItem");
+
+                // Only the first level (5 caches) fits six caches: the square with its middle, radius half its diagonal.
+                CacheDensity density = form.MaxCacheDensities.Single();
+                Assert.Equal(5, density.Anzahl);
+                Assert.Equal(47.005, density.Center.Lat, 4);
+                Assert.Equal(8.005, density.Center.Lon, 4);
+                Assert.Equal(Math.Sqrt(556 * 556 + 379 * 379), density.Radius, 5.0);
+                GMapOverlay overlay = form.gMapControl.Overlays.Single(o => o.Id == "density");
+                Assert.True(overlay.IsVisibile);
+                Assert.IsType<DensityMarker>(overlay.Markers.Single());
+            }
+        }
+
+        [Fact]
+        public void DistanceCircles_AreCentredOnThePointPicked_AndScaleWithTheZoom()
+        {
+            using (var form = Ui.NewForm())
+            {
+                form.Show();
+                Ui.ClickMenu(form, "extrasMenuItem", "distanzkreiseMenuItem");
+                Click(form.gMapControl, 200, 150);
+
+                var circles = form.gMapControl.Overlays.Single(o => o.Id == "DistCirclesMapOverlay");
+                PointLatLng picked = form.gMapControl.FromLocalToLatLng(200, 150);
+                Assert.All(circles.Markers, m => Assert.Equal(picked, m.Position));
+                float pxPerKm = form.CalcPxResolution();
+                form.gMapControl.Zoom += 1;
+                Assert.Equal(2 * pxPerKm, form.CalcPxResolution(), 3);
+            }
+        }
+    }
+}
