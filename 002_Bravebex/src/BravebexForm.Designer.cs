@@ -29,6 +29,7 @@ namespace Bravebex
             this.infoFensterMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.dichteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.distanzkreiseMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.optionenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.tracksAnalysierenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.statistik81MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.markierungHinzufuegenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -65,7 +66,11 @@ namespace Bravebex
             // menuStrip
             // 
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem, this.statistikMenuItem, this.extrasMenuItem });
-            this.extrasMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.infoFensterMenuItem, this.dichteMenuItem, this.distanzkreiseMenuItem });
+            this.extrasMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.infoFensterMenuItem, this.dichteMenuItem, this.distanzkreiseMenuItem,
+                new System.Windows.Forms.ToolStripSeparator(), this.optionenMenuItem });
+            this.optionenMenuItem.Name = "optionenMenuItem";
+            this.optionenMenuItem.Text = "&Optionen…";
+            this.optionenMenuItem.Click += new System.EventHandler(this.optionenMenuItem_Click);
             this.extrasMenuItem.Name = "extrasMenuItem";
             this.extrasMenuItem.Text = "E&xtras";
             this.infoFensterMenuItem.Name = "infoFensterMenuItem";
@@ -315,6 +320,7 @@ namespace Bravebex
         public System.Windows.Forms.ToolStripMenuItem infoFensterMenuItem;
         private System.Windows.Forms.ToolStripMenuItem dichteMenuItem;
         private System.Windows.Forms.ToolStripMenuItem distanzkreiseMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem optionenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem tracksAnalysierenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem statistik81MenuItem;
         private System.Windows.Forms.ToolStripMenuItem markierungHinzufuegenMenuItem;

@@ -437,6 +437,21 @@ namespace Bravebex
             gMapControl.Overlays.Insert(pp.GetValue("Density", "DensityInForeground", false) ? gMapControl.Overlays.IndexOf(cachesOverlay) + 1 : 0, densityOverlay);
         }
 
+        /// <summary>
+        /// Die Optionen der Werkzeuge; danach werden die Cache-Dichten neu berechnet.
+        /// </summary>
+        private void optionenMenuItem_Click(object sender, EventArgs e)
+        {
+            using (ToolsConfigForm form = new ToolsConfigForm())
+            {
+                if (form.ShowDialog(this) == DialogResult.OK)
+                {
+                    UpdateDensities();
+                    gMapControl.Invalidate();
+                }
+            }
+        }
+
         private void dichteMenuItem_Click(object sender, EventArgs e)
         {
             densityOverlay.IsVisibile = dichteMenuItem.Checked;

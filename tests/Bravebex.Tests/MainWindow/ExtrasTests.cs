@@ -93,5 +93,61 @@ namespace Bravebex.Tests.MainWindow
                 Assert.Equal(2 * pxPerKm, form.CalcPxResolution(), 3);
             }
         }
+
+        [Fact]
+        public void ToolsOptions_KeepWhatIsSet_AndAChangedDensityLevelChangesTheDensities()
+        {
+            using (var tmp = new TempFiles())
+            using (var form = Ui.NewForm())
+            {
+                form.Show();
+                form.OpenFromOtherInstance(Caches(tmp));
+                try
+                {
+                    Ui.AnsweringDialogs(() => Ui.ClickMenu(form, "extrasMenuItem", "optionenMenuItem"), dialog =>
+                    {
+                        Ui.Control<Bravebex.UserControls.TNumEditBox>(dialog, "tNumEditBoxDensity1").IntValue = 2;
+                        Ui.Control<CheckBox>(dialog, "checkBoxSplitCountries").Checked = true;
+                        Ui.Control<Button>(dialog, "buttonOK").PerformClick();
+                    });
+
+                    Assert.Equal(2, form.MaxCacheDensities.Single().Anzahl);
+                    Assert.Equal(0.5 * Math.Sqrt(556 * 556 + 379 * 379), form.MaxCacheDensities.Single().Radius, 5.0);
+                    using (var again = new Bravebex.Dialogs.ToolsConfigForm())
+                    {
+                        Assert.Equal(2, Ui.Control<Bravebex.UserControls.TNumEditBox>(again, "tNumEditBoxDensity1").IntValue);
+                        Assert.True(Ui.Control<CheckBox>(again, "checkBoxSplitCountries").Checked);
+                    }
+                }
+                finally
+                {
+                    AMS.Profile.FormHelper.GetProfile().RemoveEntry("Density", "Number1");
+                    AMS.Profile.FormHelper.GetProfile().RemoveEntry("Tools", "SplitCountries");
+                }
+            }
+        }
+
+        private static bool Refused(Bravebex.UserControls.TNumEditBox box, char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { e });
+            return e.Handled;
+        }
+
+        [Fact]
+        public void NumberFields_RefuseLetters_AndAMinusUnlessNegativeIsAllowedAtTheStart()
+        {
+            var box = new Bravebex.UserControls.TNumEditBox();
+            Assert.True(Refused(box, 'a'));
+            Assert.False(Refused(box, '7'));
+            Assert.True(Refused(box, '-'));
+            box.AllowNegative = true;
+            Assert.False(Refused(box, '-'));
+            box.Text = "12";
+            box.SelectionStart = 2;
+            Assert.True(Refused(box, '-'));
+            box.Text = "x1";
+            Assert.Equal(0, box.IntValue);
+        }
     }
 }
