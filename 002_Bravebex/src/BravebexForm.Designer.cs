@@ -26,6 +26,10 @@ namespace Bravebex
             this.markierungenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.statistikMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.extrasMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.karteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ueberlagerungMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.kachelnMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.searchTextBox = new System.Windows.Forms.ToolStripTextBox();
             this.infoFensterMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.dichteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.distanzkreiseMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -65,7 +69,22 @@ namespace Bravebex
             // 
             // menuStrip
             // 
-            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem, this.statistikMenuItem, this.extrasMenuItem });
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.dateiMenuItem, this.beschriftungMenuItem, this.markierungenMenuItem, this.tourMenuItem, this.statistikMenuItem, this.extrasMenuItem, this.karteMenuItem, this.ueberlagerungMenuItem, this.kachelnMenuItem });
+            this.karteMenuItem.Name = "karteMenuItem";
+            this.karteMenuItem.Text = "&Karte";
+            this.ueberlagerungMenuItem.Name = "ueberlagerungMenuItem";
+            this.ueberlagerungMenuItem.Text = "&Überlagerung";
+            this.kachelnMenuItem.Name = "kachelnMenuItem";
+            this.kachelnMenuItem.Text = "K&acheln";
+            this.kachelnMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                new System.Windows.Forms.ToolStripMenuItem("Sichtbares Gebiet &vorausladen (2 Zoomstufen)", null, this.vorausladenMenuItem_Click) { Name = "vorausladenMenuItem" },
+                new System.Windows.Forms.ToolStripMenuItem("Vorausladen &stoppen", null, this.vorausladenStoppenMenuItem_Click) { Name = "vorausladenStoppenMenuItem" },
+                new System.Windows.Forms.ToolStripSeparator(),
+                new System.Windows.Forms.ToolStripMenuItem("Kachel-Datenbank &zusammenführen…", null, this.zusammenfuehrenMenuItem_Click) { Name = "zusammenfuehrenMenuItem" },
+                new System.Windows.Forms.ToolStripMenuItem("&Doppelte Kacheln entfernen", null, this.doppelteMenuItem_Click) { Name = "doppelteMenuItem" },
+                new System.Windows.Forms.ToolStripMenuItem("V&erwaiste Kacheln entfernen", null, this.verwaisteMenuItem_Click) { Name = "verwaisteMenuItem" } });
+            this.searchTextBox.Name = "searchTextBox";
+            this.searchTextBox.ToolTipText = "Ort suchen (Enter)";
             this.extrasMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.infoFensterMenuItem, this.dichteMenuItem, this.distanzkreiseMenuItem,
                 new System.Windows.Forms.ToolStripSeparator(), this.optionenMenuItem });
             this.optionenMenuItem.Name = "optionenMenuItem";
@@ -268,6 +287,7 @@ namespace Bravebex
             this.inputControl.Size = new System.Drawing.Size(700, 21);
             this.toolStrip.Items.Add(new ControlHost(this.inputControl));
             this.toolStrip.Items.Add(this.travelModeComboBox);
+            this.toolStrip.Items.Add(this.searchTextBox);
             this.toolStrip.Name = "toolStrip";
             // 
             // statusStrip
@@ -317,6 +337,10 @@ namespace Bravebex
         private System.Windows.Forms.ToolStripMenuItem markierungenMenuItem;
         private System.Windows.Forms.ToolStripMenuItem statistikMenuItem;
         private System.Windows.Forms.ToolStripMenuItem extrasMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem karteMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ueberlagerungMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem kachelnMenuItem;
+        private System.Windows.Forms.ToolStripTextBox searchTextBox;
         public System.Windows.Forms.ToolStripMenuItem infoFensterMenuItem;
         private System.Windows.Forms.ToolStripMenuItem dichteMenuItem;
         private System.Windows.Forms.ToolStripMenuItem distanzkreiseMenuItem;

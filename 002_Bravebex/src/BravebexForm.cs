@@ -39,6 +39,9 @@ namespace Bravebex
         private InfoForm infoForm;
         private DistanceCircle.DistCirclesMapOverlay distCircles;
         private bool pickDistCircleCenter;
+        private GMapProvider baseMapProvider = GMapProviders.OpenStreetMap;
+        private readonly PrefetchTiles prefetchTiles = new PrefetchTiles();
+        private readonly Timer prefetchTimer = new Timer { Interval = 500 };
         private readonly BackgroundWorker tourWorker = new BackgroundWorker();
         private readonly TRAVEL_MODE[] travelModes = ((TRAVEL_MODE[])Enum.GetValues(typeof(TRAVEL_MODE))).Where(m => m != TRAVEL_MODE.BEELINE_ERROR).ToArray();
         private Waypoint startDerTour, endeDerTour;
@@ -73,6 +76,9 @@ namespace Bravebex
             tourWorker.RunWorkerCompleted += tourWorker_RunWorkerCompleted;
             travelModeComboBox.Items.AddRange(travelModes.Select(m => (object)m.GetDescription()).ToArray());
             travelModeComboBox.SelectedIndex = 0;
+            searchTextBox.KeyPress += (sender, e) => { if (e.KeyChar == '\r') { SearchPlace(searchTextBox.Text); e.Handled = true; } };
+            prefetchTimer.Tick += (sender, e) => ShowPrefetchProgress();
+            BuildMapMenus();
             using (Graphics g = CreateGraphics())
                 ZoomFactor = g.DpiX / 96f;
 
@@ -387,6 +393,113 @@ namespace Bravebex
             RectLatLng area = gMapControl.ViewArea;
             int deleted = RouteManager.Instance.DeleteRoutes(area.LocationTopLeft, area.LocationRightBottom, TravelMode);
             statusLabel.Text = deleted + " gespeicherte Routen gelöscht";
+        }
+
+        #endregion
+
+        #region Karten
+
+        /// <summary>
+        /// Die Grundkarten (und die Locus-Karte, wenn es sie gibt) und die Überlagerungen
+        /// </summary>
+        private void BuildMapMenus()
+        {
+            var baseMaps = new List<GMapProvider> { GMapProviders.OpenStreetMap, GMapProviders.BingMap, GMapProviders.GoogleMap, GMapProviders.EmptyProvider };
+            if (MapProvider.LocusDatabaseProvider.Instance.IsValid)
+                baseMaps.Add(MapProvider.LocusDatabaseProvider.Instance);
+            foreach (GMapProvider provider in baseMaps)
+                karteMenuItem.DropDownItems.Add(new ToolStripMenuItem(provider.Name, null, (sender, e) => SetBaseMap(provider)) { Name = "karte" + provider.Name, Checked = provider == baseMapProvider });
+            foreach (MapOverlay overlay in Enum.GetValues(typeof(MapOverlay)))
+                ueberlagerungMenuItem.DropDownItems.Add(new ToolStripMenuItem(overlay.ToString(), null, (sender, e) => SetOverlay(overlay)) { Name = "overlay" + overlay, Checked = overlay == MapOverlay.Keine });
+        }
+
+        private MapOverlay currentOverlay = MapOverlay.Keine;
+
+        public void SetBaseMap(GMapProvider provider)
+        {
+            baseMapProvider = provider;
+            foreach (ToolStripMenuItem item in karteMenuItem.DropDownItems)
+                item.Checked = item.Name == "karte" + provider.Name;
+            SetOverlay(currentOverlay);
+        }
+
+        /// <summary>
+        /// Legt die Überlagerung über die Grundkarte; Keine zeigt die Grundkarte allein.
+        /// </summary>
+        public void SetOverlay(MapOverlay overlay)
+        {
+            currentOverlay = overlay;
+            foreach (ToolStripMenuItem item in ueberlagerungMenuItem.DropDownItems)
+                item.Checked = item.Name == "overlay" + overlay;
+            if (overlay == MapOverlay.Keine)
+                gMapControl.MapProvider = baseMapProvider;
+            else
+            {
+                MapProvider.HillShadeOverlayProvider.Instance.SetOverlay(baseMapProvider, overlay);
+                gMapControl.MapProvider = MapProvider.HillShadeOverlayProvider.Instance;
+            }
+            gMapControl.Invalidate();
+        }
+
+        /// <summary>
+        /// Zentriert die Karte auf den gesuchten Ort; einen unbekannten meldet sie und bleibt, wo sie ist.
+        /// </summary>
+        public void SearchPlace(string text)
+        {
+            PointLatLng place = MapProvider.GoogleRouteProvider.Search(text);
+            if (place == PointLatLng.Empty)
+            {
+                ShowError(this, "Der Ort \"" + text + "\" wurde nicht gefunden.");
+                return;
+            }
+            gMapControl.Position = place;
+        }
+
+        /// <summary>
+        /// Lädt die Kacheln des sichtbaren Gebiets für den aktuellen und den nächsten Zoom in den Cache.
+        /// </summary>
+        private void vorausladenMenuItem_Click(object sender, EventArgs e)
+        {
+            int zoom = (int)gMapControl.Zoom;
+            prefetchTiles.Start(gMapControl.ViewArea, zoom, Math.Min(zoom + 1, gMapControl.MaxZoom), gMapControl.MapProvider.Overlays, 0);
+            prefetchTimer.Start();
+        }
+
+        private void vorausladenStoppenMenuItem_Click(object sender, EventArgs e)
+        {
+            prefetchTiles.Stop();
+        }
+
+        private void ShowPrefetchProgress()
+        {
+            statusLabel.Text = string.Format("Kacheln: {0} von {1} ({2}%), noch {3:hh\\:mm\\:ss}", ProgressObject.OverallCompleted, ProgressObject.TotalTiles,
+                ProgressObject.OverallProgress, ProgressObject.EstimatedCompletionTime);
+            if (ProgressObject.TotalTiles > 0 && ProgressObject.OverallCompleted >= ProgressObject.TotalTiles)
+                prefetchTimer.Stop();
+        }
+
+        private string TileCacheFile => ((SQLitePureImageCache)GMaps.Instance.PrimaryCache).db;
+
+        private void zusammenfuehrenMenuItem_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog { Filter = "Kachel-Datenbanken (*.gmdb)|*.gmdb|Alle Dateien (*.*)|*.*", CheckFileExists = true })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                new MergeTilesDB.MergeTiles(dialog.FileName).Merge();
+            }
+            statusLabel.Text = "Kacheln zusammengeführt";
+            gMapControl.Invalidate();
+        }
+
+        private void doppelteMenuItem_Click(object sender, EventArgs e)
+        {
+            statusLabel.Text = MergeTilesDB.MergeTiles.RemoveDuplicates(TileCacheFile) + " doppelte Kacheln entfernt";
+        }
+
+        private void verwaisteMenuItem_Click(object sender, EventArgs e)
+        {
+            statusLabel.Text = MergeTilesDB.MergeTiles.RemoveOrphans(TileCacheFile) + " verwaiste Kacheln entfernt";
         }
 
         #endregion

@@ -57,6 +57,24 @@ namespace Bravebex
             return waypoints;
         }
 
+        /// <summary>
+        /// Die Ids als Liste für SQL's IN(…), z.B. "1,2,3"
+        /// </summary>
+        public static string BuildIDList(IEnumerable<long> ids)
+        {
+            return string.Join(",", ids);
+        }
+
+        /// <returns>die Anzahl der geänderten Zeilen</returns>
+        public static int ExecuteNonQuery(string sql, SQLiteConnection conn, params SQLiteParameter[] parameters)
+        {
+            using (SQLiteCommand command = new SQLiteCommand(sql, conn))
+            {
+                command.Parameters.AddRange(parameters);
+                return command.ExecuteNonQuery();
+            }
+        }
+
         private static string Text(SQLiteDataReader reader, int i)
         {
             return reader.IsDBNull(i) ? "" : reader.GetString(i);

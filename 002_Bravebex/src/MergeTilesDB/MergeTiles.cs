@@ -58,24 +58,20 @@ namespace Bravebex.MergeTilesDB
 			}
 
 			// From here tileMapSource holds only tiles absent from the primary cache or newer than
-			// its copy.
+			// its copy: those are copied, and the primary copies they replace are deleted.
+			var idsOfTilesToDelete = new List<long>();
+			var idsOfTilesToCopy = new List<long>(tileMapSource.Count);
 			foreach (var tile in tileMapSource.Values)
 			{
-				string tileKey = tile.Key;
-				if (tileMapPrimaryCache.ContainsKey(tileKey))
+				idsOfTilesToCopy.Add(tile.Id);
+				if (tileMapPrimaryCache.ContainsKey(tile.Key))
 				{
-					tileMapPrimaryCache.Remove(tileKey);
+					idsOfTilesToDelete.Add(tileMapPrimaryCache[tile.Key].Id);
 				}
 			}
 
 			// Writable, since the primary file is modified in place.
 			var conn = OpenConnection(dbPrimaryCacheFile, false);
-
-			var idsOfTilesToDelete = new List<long>(tileMapPrimaryCache.Count);
-			foreach (var tile in tileMapPrimaryCache.Values)
-			{
-				idsOfTilesToDelete.Add(tile.Id);
-			}
 
 			/*
 			 * Delete the old tiles from the primary cache, so tiles and tiles data tables
@@ -92,27 +88,33 @@ namespace Bravebex.MergeTilesDB
 			}
 
 			// Copy Tiles from SOURCE to our database
-			var sqlBuilder = new StringBuilder(100 + idsOfTilesToDelete.Count * 6);
+			var sqlBuilder = new StringBuilder(100 + idsOfTilesToCopy.Count * 6);
 
-			// Ids are copied unchanged so each Tiles row stays paired with its TilesData row.
+			// Ids are shifted past the largest id of our database, alike in Tiles and TilesData, so
+			// each Tiles row stays paired with its TilesData row and no id collides.
+			long offset;
+			using (var maxId = new SQLiteCommand("SELECT IFNULL(MAX(id), 0) FROM main.Tiles", conn))
+			{
+				offset = Convert.ToInt64(maxId.ExecuteScalar());
+			}
 			sqlBuilder.Append("INSERT INTO Tiles(id, X, Y, Zoom, Type, CacheTime)");
-			sqlBuilder.Append(" SELECT id, X, Y, Zoom, Type, CacheTime FROM SOURCE.Tiles");
+			sqlBuilder.Append(" SELECT id + @offset, X, Y, Zoom, Type, CacheTime FROM SOURCE.Tiles");
 			sqlBuilder.Append(" WHERE SOURCE.Tiles.id IN(");
 
-			sqlBuilder.Append(GSAKReader.BuildIDList(idsOfTilesToDelete));
+			sqlBuilder.Append(GSAKReader.BuildIDList(idsOfTilesToCopy));
 
 			sqlBuilder.Append(");\n");
 
 
 			// Copy TilesData from SOURCE to our database
 			sqlBuilder.Append("INSERT INTO TilesData(id, Tile)");
-			sqlBuilder.Append(" SELECT id, Tile FROM SOURCE.TilesData");
+			sqlBuilder.Append(" SELECT id + @offset, Tile FROM SOURCE.TilesData");
 			sqlBuilder.Append(" WHERE SOURCE.TilesData.id IN(");
 
-			sqlBuilder.Append(GSAKReader.BuildIDList(idsOfTilesToDelete));
+			sqlBuilder.Append(GSAKReader.BuildIDList(idsOfTilesToCopy));
 			sqlBuilder.Append(");\n");
 
-			GSAKReader.ExecuteNonQuery(sqlBuilder.ToString(), conn);
+			GSAKReader.ExecuteNonQuery(sqlBuilder.ToString(), conn, new SQLiteParameter("@offset", offset));
 		}
 
 
