@@ -161,7 +161,7 @@ namespace Bravebex.Tests.MainWindow
         }
 
         [Fact]
-        public void Prefetch_PutsTheTilesOfTwoZoomLevelsIntoTheCache_WithProgress()
+        public void Prefetch_PutsTheTilesOfTwoZoomLevelsIntoTheCache_WithProgress_AndStopEndsIt()
         {
             using (var webServices = new WebServicesStandIn())
             using (var form = Ui.NewForm())
@@ -178,15 +178,29 @@ namespace Bravebex.Tests.MainWindow
                     int type = SwissTopoWanderwegeProvider.Instance.DbId;
                     string db = ((SQLitePureImageCache)GMaps.Instance.PrimaryCache).db;
 
-                    Ui.ClickMenu(form, "kachelnMenuItem", "vorausladenMenuItem");
-                    // The status shows "Kacheln: done von total (…)" until all are done.
-                    Func<bool> done = () =>
+                    // The status shows "Kacheln: done von total (…)".
+                    Func<long[]> progress = () =>
                     {
                         var match = System.Text.RegularExpressions.Regex.Match(Ui.Control<StatusStrip>(form, "statusStrip").Items[0].Text, @"^Kacheln: (\d+) von (\d+)");
-                        return match.Success && match.Groups[2].Value != "0" && match.Groups[1].Value == match.Groups[2].Value;
+                        return match.Success ? new[] { long.Parse(match.Groups[1].Value), long.Parse(match.Groups[2].Value) } : new long[] { 0, 0 };
                     };
-                    for (DateTime end = DateTime.Now.AddSeconds(60); !done() && DateTime.Now < end; Thread.Sleep(50))
-                        Application.DoEvents();
+                    Func<bool> done = () => progress()[1] > 0 && progress()[0] == progress()[1];
+                    Action<int> wait = seconds =>
+                    {
+                        for (DateTime end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; Thread.Sleep(50))
+                            Application.DoEvents();
+                    };
+
+                    Ui.ClickMenu(form, "kachelnMenuItem", "vorausladenMenuItem");
+                    Ui.ClickMenu(form, "kachelnMenuItem", "vorausladenStoppenMenuItem");
+                    wait(1);
+                    long stopped = progress()[0];
+                    wait(1);
+                    Assert.Equal(stopped, progress()[0]);
+                    Assert.InRange(stopped, 0, progress()[1] - 1);
+
+                    Ui.ClickMenu(form, "kachelnMenuItem", "vorausladenMenuItem");
+                    wait(60);
                     Assert.True(done(), Ui.Control<StatusStrip>(form, "statusStrip").Items[0].Text);
 
                     RectLatLng area = form.gMapControl.ViewArea;
