@@ -51,7 +51,7 @@ namespace Bravebex
         {
             InitializeComponent();
             GMaps.Instance.PrimaryCache = new SQLitePureImageCache(FormHelper.DataPath);
-            gMapControl.MapProvider = GMapProviders.OpenStreetMap;
+            gMapControl.MapProvider = baseMapProvider;
             gMapControl.Position = new PointLatLng(46.8, 8.2);
             gMapControl.Zoom = 8;
             gMapControl.Overlays.Add(densityOverlay);
@@ -474,7 +474,8 @@ namespace Bravebex
         {
             statusLabel.Text = string.Format("Kacheln: {0} von {1} ({2}%), noch {3:hh\\:mm\\:ss}", ProgressObject.OverallCompleted, ProgressObject.TotalTiles,
                 ProgressObject.OverallProgress, ProgressObject.EstimatedCompletionTime);
-            if (ProgressObject.TotalTiles > 0 && ProgressObject.OverallCompleted >= ProgressObject.TotalTiles)
+            // PrefetchTiles schaltet CacheOnIdleRead wieder ein, wenn der Lauf endet: fertig, gestoppt oder mit Fehler.
+            if (GMaps.Instance.CacheOnIdleRead)
                 prefetchTimer.Stop();
         }
 
