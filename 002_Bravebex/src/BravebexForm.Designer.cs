@@ -84,6 +84,8 @@ namespace Bravebex
                 new System.Windows.Forms.ToolStripMenuItem("&Doppelte Kacheln entfernen", null, this.doppelteMenuItem_Click) { Name = "doppelteMenuItem" },
                 new System.Windows.Forms.ToolStripMenuItem("V&erwaiste Kacheln entfernen", null, this.verwaisteMenuItem_Click) { Name = "verwaisteMenuItem" } });
             this.searchTextBox.Name = "searchTextBox";
+            this.searchTextBox.AutoSize = false;
+            this.searchTextBox.Size = new System.Drawing.Size(150, 23);
             this.searchTextBox.ToolTipText = "Ort suchen (Enter)";
             this.extrasMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.infoFensterMenuItem, this.dichteMenuItem, this.distanzkreiseMenuItem,
                 new System.Windows.Forms.ToolStripSeparator(), this.optionenMenuItem });
@@ -289,6 +291,7 @@ namespace Bravebex
             this.toolStrip.Items.Add(this.travelModeComboBox);
             this.toolStrip.Items.Add(this.searchTextBox);
             this.toolStrip.Name = "toolStrip";
+            this.toolStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.Flow;
             // 
             // statusStrip
             // 

@@ -278,9 +278,9 @@ namespace Bravebex
             Population population = new Population();
             population.CreateRandomPopulation(50, cities, new ThreadSafeRandom(1), 75, cities.Count);
             Tour tour = population.BestTour;
+            tour.Opt2(cities.Count, new Random(1), false);
             // Die Etappen der besten Tour mit den Routen der gewählten Art
             tour.DetermineTourFitness(!BravebexHalt);
-            tour.Opt2(cities.Count, new Random(1), false);
             tour.UpdateTotals();
             e.Cancel = BravebexHalt;
             e.Result = tour;
@@ -943,6 +943,8 @@ namespace Bravebex
         public void OpenFromOtherInstance(string args)
         {
             CommandLineArgument = args;
+            if (string.IsNullOrEmpty(args))
+                return;
             inputControl.CommandLineArgument = args;
             LoadFile();
         }

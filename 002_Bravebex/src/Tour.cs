@@ -101,7 +101,7 @@ namespace Bravebex
 
         /// <summary>
         /// Summe der Kosten aller Verbindungen; mit recalculate werden die Routen der Verbindungen zuerst neu berechnet
-        /// (auch über die Routing-Dienste).
+        /// (auch über die Routing-Dienste), nach einem Stopp (BravebexHalt) nicht mehr.
         /// </summary>
         public void DetermineTourFitness(bool recalculate)
         {
@@ -109,7 +109,7 @@ namespace Bravebex
             for (int i = 0; i < Count; i++)
             {
                 int next = this[i].ConnectionPrev;
-                if (recalculate)
+                if (recalculate && !Cities.BravebexForm.BravebexHalt)
                     Cities.RecalcDistance(Cities[i].Waypoint, Cities[next].Waypoint, true);
                 fitness += Cost(i, next);
             }

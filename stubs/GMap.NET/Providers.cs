@@ -17,7 +17,7 @@ namespace GMap.NET.MapProviders
         public abstract PureImage GetTileImage(GPoint pos, int zoom);
 
         /// <summary>The tile cache's type number of this provider</summary>
-        public int DbId => Math.Abs(BitConverter.ToInt32(Id.ToByteArray(), 0));
+        public int DbId => Math.Abs(Id.GetHashCode());
 
         public string RefererUrl { get; set; } = "";
         public int? MaxZoom { get; set; } = 17;

@@ -70,6 +70,15 @@ namespace Bravebex.Tests.MainWindow
                         Assert.Contains(Enumerable.Range(0, 50), i => withOverlay.GetPixel(4 * i, 3 * i) != background);
                     form.SetOverlay(MapOverlay.Keine);
                     Assert.Same(GMapProviders.BingMap, form.gMapControl.MapProvider);
+
+                    // Each overlay draws its own tiles, also after another one was shown.
+                    form.SetOverlay(MapOverlay.Schatten);
+                    using (Bitmap shadow = Render(form))
+                    {
+                        form.SetOverlay(MapOverlay.Höhenlinien);
+                        using (Bitmap contours = Render(form))
+                            Assert.Contains(Enumerable.Range(0, 50), i => shadow.GetPixel(4 * i, 3 * i) != contours.GetPixel(4 * i, 3 * i));
+                    }
                 }
                 finally
                 {
@@ -136,10 +145,18 @@ namespace Bravebex.Tests.MainWindow
                 try
                 {
                     form.Show();
-                    form.SearchPlace("Bern");
+                    // The box in the tool strip, wide enough to type in; Enter searches.
+                    var box = (ToolStripTextBox)Ui.Control<ToolStrip>(form, "toolStrip").Items["searchTextBox"];
+                    Assert.True(box.Placement == ToolStripItemPlacement.Main && box.Width >= 100);
+                    Action<string> search = text =>
+                    {
+                        box.Text = text;
+                        typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box.TextBox, new object[] { new KeyPressEventArgs('\r') });
+                    };
+                    search("Bern");
                     Assert.Equal(new PointLatLng(46.94797, 7.44745), form.gMapControl.Position);
 
-                    var titles = Ui.AnsweringDialogs(() => form.SearchPlace("Atlantis"));
+                    var titles = Ui.AnsweringDialogs(() => search("Atlantis"));
 
                     Assert.Equal(new[] { "Fehler" }, titles);
                     Assert.Equal(new PointLatLng(46.94797, 7.44745), form.gMapControl.Position);

@@ -156,10 +156,46 @@ namespace Bravebex.Tests.MainWindow
         {
             using (var tmp = new TempFiles())
             using (new RouteServices("http://127.0.0.1:9"))
-            using (var form = PlanTour(tmp, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, 3))
+            using (var form = PlanTour(tmp, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, 6))
             {
-                AssertRoundTripThroughAll(form.Tour, 3);
+                // Every leg of the final order was routed (2-opt runs before).
+                AssertRoundTripThroughAll(form.Tour, 6);
                 Assert.All(form.Tour.Legs, leg => Assert.Equal(TRAVEL_MODE.BEELINE_ERROR, form.Tour.Cities.GetRoute(leg.Item1, leg.Item2).TravelMode));
+            }
+        }
+
+        [Fact]
+        public void Stop_EndsTheRoutingOfTheLegs()
+        {
+            var service = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            service.Start();
+            using (var tmp = new TempFiles())
+            using (new RouteServices("http://" + service.LocalEndpoint))
+            using (var form = Ui.NewForm())
+            {
+                form.Show();
+                form.OpenFromOtherInstance(tmp.Write("tour.gpx", GpxSamples.Header + string.Concat(Enumerable.Range(0, 6).Select(i => GpxSamples.Wpt("GC" + i, 46.3 + 0.01 * (i % 3), 7.1 + 0.01 * i, "Traditional Cache"))) + GpxSamples.Footer) + "||||");
+                form.TravelMode = TRAVEL_MODE.GRAPHHOPPER_CAR;
+                Ui.ClickMenu(form, "tourMenuItem", "sichtbareCachesMenuItem");
+                Ui.ClickMenu(form, "tourMenuItem", "tourBerechnenMenuItem");
+                // Stop while the first leg is routed; the service answers each request with an error.
+                int requests = 0;
+                Func<string> status = () => Ui.Control<StatusStrip>(form, "statusStrip").Items[0].Text;
+                for (DateTime end = DateTime.Now.AddSeconds(60); !status().Contains("abgebrochen") && DateTime.Now < end; Thread.Sleep(20))
+                {
+                    Application.DoEvents();
+                    if (!service.Pending())
+                        continue;
+                    if (requests++ == 0)
+                        Ui.ClickMenu(form, "tourMenuItem", "stoppMenuItem");
+                    byte[] answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.0 503 Service Unavailable\r\n\r\n");
+                    using (var client = service.AcceptTcpClient())
+                        client.GetStream().Write(answer, 0, answer.Length);
+                }
+                service.Stop();
+
+                Assert.Equal("Die Berechnung der Tour wurde abgebrochen.", status());
+                Assert.Equal(1, requests);
             }
         }
 

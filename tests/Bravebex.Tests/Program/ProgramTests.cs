@@ -28,12 +28,16 @@ namespace Bravebex.Tests.ProgramTests
         {
             using (var run = new ProgramRun())
             {
-                run.Start();
+                var first = run.Start();
                 Assert.True(ProgramRun.WaitForWindow("Bravebex"));
 
                 var second = run.Start("caches.gpx||Difficulty>2||PRK");
 
                 Assert.True(second.WaitForExit(20000));
+                Assert.Single(ProgramRun.WindowNames(), "Bravebex");
+                // A start without a file leaves the running window as it is.
+                Assert.True(run.Start().WaitForExit(20000));
+                Assert.False(first.WaitForExit(3000));
                 Assert.Single(ProgramRun.WindowNames(), "Bravebex");
             }
         }
