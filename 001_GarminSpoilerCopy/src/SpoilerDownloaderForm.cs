@@ -83,7 +83,7 @@ namespace SpoilerDownloaderUI
                     }
                     Application.DoEvents();
                 }
-                progressBar.Value = 100 * ++count / waypoints.Count;
+                progressBar.Value = 100 * ++count / waypoints.Count(wp => wp.IsCache);
             }
             Log(geladen + " Bilder geladen");
         }

@@ -98,7 +98,8 @@ namespace Bravebex.Dialogs {
         twoNameList.Add(new TwoName("Bergfalke", "bfal"));
         twoNameList.Add(new TwoName("Waldlaeufer", "wald"));
       }
-      dataGridView.DataSource = twoNameList;
+      // Unbound rows: Mono's grid drops and then fails on a row the user adds to a bound list.
+      ShowTwoNames();
 
       // This only warns. The dialog stays usable even when the field is missing.
       if (!HasGefundenVonCustomField()) {
@@ -138,6 +139,7 @@ namespace Bravebex.Dialogs {
 
       // Rows with an empty name are dropped. When a name appears twice, the later row's short name
       // wins and only one entry is saved.
+      ReadTwoNames();
       userMapping.Clear();
       foreach (TwoName entry in twoNameList) {
         if (!string.IsNullOrEmpty(entry.FirstName)) {
@@ -277,13 +279,33 @@ namespace Bravebex.Dialogs {
     /// item just past or just before its neighbour.
     /// </summary>
     private void SwapTwoNames(int from, int to) {
+      ReadTwoNames();
       TwoName swap = twoNameList[from];
       twoNameList.RemoveAt(from);
       twoNameList.Insert(to, swap);
+      ShowTwoNames();
     }
 
     private void buttonSort_Click(object sender, EventArgs e) {
+      ReadTwoNames();
       twoNameList.Sort();
+      ShowTwoNames();
+    }
+
+    private void ShowTwoNames() {
+      dataGridView.Rows.Clear();
+      foreach (TwoName entry in twoNameList) {
+        dataGridView.Rows.Add(entry.FirstName, entry.SecondName);
+      }
+    }
+
+    private void ReadTwoNames() {
+      twoNameList.Clear();
+      foreach (DataGridViewRow row in dataGridView.Rows) {
+        if (!row.IsNewRow) {
+          twoNameList.Add(new TwoName((string)row.Cells[0].Value, (string)row.Cells[1].Value));
+        }
+      }
     }
 
     protected override void Dispose(bool disposing) {

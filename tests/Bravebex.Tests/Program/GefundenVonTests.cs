@@ -1,7 +1,12 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using AMS.Profile;
+using Bravebex.Dialogs;
+using Bravebex.Tests.MainWindow;
 using Bravebex.Utils;
 using Xunit;
 
@@ -49,6 +54,47 @@ namespace Bravebex.Tests.ProgramTests
                 {
                     connection.Open();
                     Assert.Equal("GC1", new SQLiteCommand("SELECT group_concat(cCode) FROM Custom WHERE GefundenVon LIKE 'bfal(%'", connection).ExecuteScalar());
+                }
+            }
+        }
+
+        private static void Press(Control control, Keys key)
+        {
+            typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { key });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void AFriendAddedInTheGrid_IsKept_AndTheirFindsAreWritten()
+        {
+            using (var run = new ProgramRun())
+            {
+                string db = run.MakeGsakDatabase("INSERT INTO Caches(Code) VALUES ('GC1')", "INSERT INTO Logs VALUES ('GC1', 1, 'Found it', 'Fremder', '2026-01-02')");
+                FormHelper.GetProfile().SetValue("GefundenVon", "ShowSummary", false);
+                var form = new GefundenVonForm();
+                form.Init(null, db);
+                form.Show();
+                var grid = Ui.Control<DataGridView>(form, "dataGridView");
+
+                // Name, Tab, short name, Return in the grid's new row, as a user types them.
+                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
+                foreach (string text in new[] { "Fremder", "frem" })
+                {
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = text;
+                    grid.NotifyCurrentCellDirty(true);
+                    Press(grid.EditingControl, text == "frem" ? Keys.Return : Keys.Tab);
+                }
+                Ui.Control<Button>(form, "buttonSort").PerformClick();
+                var names = grid.Rows.Cast<DataGridViewRow>().Where(row => !row.IsNewRow).Select(row => (string)row.Cells[0].Value).ToList();
+                Assert.Contains("Fremder", names);
+                Assert.Equal(names.OrderBy(name => name), names);
+                Ui.Control<Button>(form, "buttonUndLos").PerformClick();
+
+                using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(db, "sqlite.db3")))
+                {
+                    connection.Open();
+                    Assert.StartsWith("frem(", (string)new SQLiteCommand("SELECT GefundenVon FROM Custom WHERE cCode = 'GC1'", connection).ExecuteScalar());
                 }
             }
         }

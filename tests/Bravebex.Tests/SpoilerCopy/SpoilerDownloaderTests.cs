@@ -54,6 +54,7 @@ namespace Bravebex.Tests.SpoilerCopyTests
                 form.Controls.Find("textBoxGpx", true)[0].Text = gpx;
                 form.Controls.Find("textBoxZiel", true)[0].Text = folder;
                 ((Button)form.Controls.Find("buttonStart", true)[0]).PerformClick();
+                Assert.Equal(100, ((ProgressBar)form.Controls.Find("progressBar", true)[0]).Value);
                 return form.Controls.Find("textBoxLog", true)[0].Text.Split('\n');
             }
         }
@@ -68,6 +69,7 @@ namespace Bravebex.Tests.SpoilerCopyTests
                 string gpx = tmp.Write("caches.gpx", GpxSamples.Header
                     + GpxSamples.Wpt("GC1AB", 47.3, 8.2, "Traditional Cache", longDesc: "<p>Spoiler:</p><img src=\"" + url + "img/a.jpg\"><a href='" + url + "img/b.jpeg'>b</a>")
                     + GpxSamples.Wpt("GC2", 47.4, 8.3, "Multi-cache", longDesc: "<img src=\"" + url + "img/c.jpg\" />")
+                    + GpxSamples.Wpt("PK2", 47.41, 8.3, "Parking Area", parent: "GC2")
                     + GpxSamples.Footer);
                 string folder = Path.Combine(tmp.Dir, "bilder");
 
