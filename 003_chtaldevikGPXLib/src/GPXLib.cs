@@ -21,9 +21,9 @@ namespace ch.taldevik.GPXLib
     {
         public static double EPSILON = 0.00000001d;
         protected static Regex regex_6_1 = new Regex(@"([NS])\s*([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+).+?([OEW])\s*([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+).*");
-        protected static Regex regex_6_2 = new Regex(@"([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)\D*([NS]).+?([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)\D*([OEW])*.*");
+        protected static Regex regex_6_2 = new Regex(@"([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)\D*([NS]).+?([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)[^0-9OEW]*([OEW])*.*");
         protected static Regex regex_4 = new Regex(@"([NS])\s*([0-9]+)[^0-9.]+([0-9.]+).+?([OEW])\s*([0-9]+)[^0-9.]+([0-9.]+).*");
-        protected static Regex regex_2 = new Regex(@"^\D*([NS]*)\s*([0-9]+[.]?[0-9]*)\D+?([OEW]*)\s*([0-9]+[.]?[0-9]*)\D*$");
+        protected static Regex regex_2 = new Regex(@"^\D*?([NS]*)\s*(-?[0-9]+[.]?[0-9]*)\D+?([OEW]*)\s*(-?[0-9]+[.]?[0-9]*)\D*$");
 
         private double lat;
 
@@ -257,8 +257,7 @@ namespace ch.taldevik.GPXLib
                             if (match.Success)
                             {
                                 // The letter group may be empty, and then the sign of the parsed
-                                // number is kept as it is. Note that regex_2 does not capture a
-                                // minus sign, so the sign comes only from S or W here.
+                                // number is kept as it is; S or W turn it.
                                 double latMulDeg = ((match.Groups[1].Value.Contains("S")) ? -1.0 : 1.0) * Double.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture);
                                 double lonMulDeg = ((match.Groups[3].Value.Contains("W")) ? -1.0 : 1.0) * Double.Parse(match.Groups[4].Value, CultureInfo.InvariantCulture);
 
@@ -834,7 +833,7 @@ namespace ch.taldevik.GPXLib
                     else if (xmlReader.Name == "name")
                         name = xmlReader.ReadString();
                     else if (xmlReader.Name == "ele")
-                        ele = xmlReader.ReadElementContentAsDouble();
+                        ele = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "sym")
                     {
                         string sym = xmlReader.ReadString();
@@ -859,9 +858,9 @@ namespace ch.taldevik.GPXLib
                     else if (urlname == null && xmlReader.Name == "groundspeak:name")
                         urlname = xmlReader.ReadString();
                     else if (xmlReader.Name == "groundspeak:difficulty")
-                        difficulty = xmlReader.ReadElementContentAsDouble();
+                        difficulty = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "groundspeak:terrain")
-                        terrain = xmlReader.ReadElementContentAsDouble();
+                        terrain = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "groundspeak:encoded_hints")
                         hint = xmlReader.ReadString().Trim();
                     else if (xmlReader.Name == "groundspeak:short_description")
@@ -881,9 +880,9 @@ namespace ch.taldevik.GPXLib
                     else if (xmlReader.Name == "gsak:SmartName")
                         smartName = xmlReader.ReadString().Trim();
                     else if (xmlReader.Name == "gsak:LatBeforeCorrect")
-                        eleBeforeCorrect = xmlReader.ReadElementContentAsDouble();
+                        eleBeforeCorrect = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "gsak:LonBeforeCorrect")
-                        lonBeforeCorrect = xmlReader.ReadElementContentAsDouble();
+                        lonBeforeCorrect = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "gsak:Parent")
                         parent = xmlReader.ReadString().Trim();
                     else if (xmlReader.Name == "gsak:CustomData")

@@ -67,6 +67,22 @@ namespace Bravebex.Tests.GPXLib
             }
         }
 
+        [Fact]
+        public void ReadWaypoints_ReadsTheNumbers_AlsoWithoutWhitespaceBetweenTheElements()
+        {
+            using (var tmp = new TempFiles())
+            {
+                string path = tmp.Write("dicht.gpx", GpxSamples.Header + "<wpt lat=\"47\" lon=\"8\"><name>GC1</name><ele>512</ele><type>Geocache|Multi-cache</type>"
+                    + "<groundspeak:cache><groundspeak:difficulty>1.5</groundspeak:difficulty><groundspeak:terrain>2</groundspeak:terrain></groundspeak:cache><gsak:wptExtension>"
+                    + "<gsak:LatBeforeCorrect>47.1</gsak:LatBeforeCorrect><gsak:LonBeforeCorrect>8.1</gsak:LonBeforeCorrect><gsak:SmartName>Eins</gsak:SmartName></gsak:wptExtension></wpt>" + GpxSamples.Footer);
+
+                Waypoint wp = new GPXReader().ReadWaypoints(path).Single();
+
+                Assert.Equal(new object[] { 512.0, WAYPOINT_TYPE.MULTI, 1.5, 2.0, 47.1, 8.1, "Eins" },
+                    new object[] { wp.Elevation, wp.WaypointType, wp.Difficulty, wp.Terrain, wp.CoordBeforeCorrection?.Lat, wp.CoordBeforeCorrection?.Lon, wp.SmartName });
+            }
+        }
+
         [Theory]
         [InlineData(GPXWriter.OUTPUT_TYPE.WORKING, 47.5)]
         [InlineData(GPXWriter.OUTPUT_TYPE.CACHE, 47.001)]
@@ -94,7 +110,9 @@ namespace Bravebex.Tests.GPXLib
         [InlineData("N  47 22 58.87472 E  9 28 8.67156", 47.38302, 9.46908)]
         [InlineData("47° 22' 58.87472 N 9° 28' 8.67156 E", 47.38302, 9.46908)]
         [InlineData("S 47 22.91453 W 9 28.14453", -47.38191, -9.46908)]
-        [InlineData("-40.01229 -120.12339", 40.01229, 120.12339)]
+        [InlineData("-40.01229 -120.12339", -40.01229, -120.12339)]
+        [InlineData("47 22 58 N 9 28 8 W", 47.38278, -9.46889)]
+        [InlineData("47 22 58 N 9 28 8", 47.38278, 9.46889)]
         [InlineData("N47.38193 W9.46908", 47.38193, -9.46908)]
         [InlineData("600000 200000", 46.95108, 7.43864)]
         [InlineData("200000 600000", 46.95108, 7.43864)]
