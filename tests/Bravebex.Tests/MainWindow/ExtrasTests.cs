@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -148,6 +150,31 @@ namespace Bravebex.Tests.MainWindow
             Assert.True(Refused(box, '-'));
             box.Text = "x1";
             Assert.Equal(0, box.IntValue);
+        }
+
+        [Fact]
+        public void ImageComboBox_DrawsTheImageOfAnItem_AndItsTextAfterIt()
+        {
+            using (var image = new Bitmap(16, 16))
+            using (var images = new ImageList { ImageSize = image.Size })
+            using (var box = new Bravebex.UserControls.ImageComboBox { ImageList = images })
+            using (var entry = new Bitmap(100, 16))
+            using (var g = Graphics.FromImage(entry))
+            {
+                using (var imageGraphics = Graphics.FromImage(image))
+                    imageGraphics.Clear(Color.Red);
+                images.Images.Add(image);
+                box.Items.Add(new Bravebex.UserControls.ImageComboItem { Text = "Karte", ImageIndex = 0, ForeColor = Color.Blue });
+
+                var e = new DrawItemEventArgs(g, box.Font, new Rectangle(0, 0, 100, 16), 0, DrawItemState.None, Color.Black, Color.White);
+                typeof(Bravebex.UserControls.ImageComboBox).GetMethod("OnDrawItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { e });
+
+                // The image fills the first 16 px, the text follows it, and the rest is background.
+                Func<int, int, IEnumerable<Color>> columns = (from, to) => Enumerable.Range(from, to - from).SelectMany(x => Enumerable.Range(0, 16).Select(y => entry.GetPixel(x, y)));
+                Assert.All(columns(0, 16), c => Assert.Equal(Color.Red.ToArgb(), c.ToArgb()));
+                Assert.Contains(columns(16, 60), c => c.B > 128 && c.R < 128);
+                Assert.All(columns(60, 100), c => Assert.Equal(Color.White.ToArgb(), c.ToArgb()));
+            }
         }
     }
 }
