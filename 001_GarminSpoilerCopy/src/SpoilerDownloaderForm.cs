@@ -56,9 +56,9 @@ namespace SpoilerDownloaderUI
             }
             Directory.CreateDirectory(folder);
             stopIt = false;
-            Waypoints waypoints = new GPXReader().ReadWaypoints(gpxFile);
+            var caches = new GPXReader().ReadWaypoints(gpxFile).Where(wp => wp.IsCache).ToList();
             int count = 0, geladen = 0;
-            foreach (Waypoint waypoint in waypoints.Where(wp => wp.IsCache))
+            foreach (Waypoint waypoint in caches)
             {
                 if (stopIt)
                     break;
@@ -83,7 +83,7 @@ namespace SpoilerDownloaderUI
                     }
                     Application.DoEvents();
                 }
-                progressBar.Value = 100 * ++count / waypoints.Count(wp => wp.IsCache);
+                progressBar.Value = 100 * ++count / caches.Count;
             }
             Log(geladen + " Bilder geladen");
         }
