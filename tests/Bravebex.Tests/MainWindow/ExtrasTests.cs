@@ -129,25 +129,18 @@ namespace Bravebex.Tests.MainWindow
             }
         }
 
-        private static bool Refused(Bravebex.UserControls.TNumEditBox box, char key)
-        {
-            var e = new KeyPressEventArgs(key);
-            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { e });
-            return e.Handled;
-        }
-
         [Fact]
         public void NumberFields_RefuseLetters_AndAMinusUnlessNegativeIsAllowedAtTheStart()
         {
             var box = new Bravebex.UserControls.TNumEditBox();
-            Assert.True(Refused(box, 'a'));
-            Assert.False(Refused(box, '7'));
-            Assert.True(Refused(box, '-'));
+            Assert.True(Ui.KeyPress(box, 'a'));
+            Assert.False(Ui.KeyPress(box, '7'));
+            Assert.True(Ui.KeyPress(box, '-'));
             box.AllowNegative = true;
-            Assert.False(Refused(box, '-'));
+            Assert.False(Ui.KeyPress(box, '-'));
             box.Text = "12";
             box.SelectionStart = 2;
-            Assert.True(Refused(box, '-'));
+            Assert.True(Ui.KeyPress(box, '-'));
             box.Text = "x1";
             Assert.Equal(0, box.IntValue);
         }

@@ -151,7 +151,7 @@ namespace Bravebex.Tests.MainWindow
                     Action<string> search = text =>
                     {
                         box.Text = text;
-                        typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box.TextBox, new object[] { new KeyPressEventArgs('\r') });
+                        Ui.KeyPress(box.TextBox, '\r');
                     };
                     search("Bern");
                     Assert.Equal(new PointLatLng(46.94797, 7.44745), form.gMapControl.Position);

@@ -63,6 +63,14 @@ namespace Bravebex.Tests.MainWindow
             item.PerformClick();
         }
 
+        /// <summary>Hands the key to the control as a key press from the keyboard; returns whether the control handled it.</summary>
+        public static bool KeyPress(Control control, char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { e });
+            return e.Handled;
+        }
+
         public static T Control<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
