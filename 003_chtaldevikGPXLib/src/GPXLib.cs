@@ -285,7 +285,7 @@ namespace ch.taldevik.GPXLib
                                     // parameters, which replaces the NaN defaults.
                                     ApproxSwissProj.LV03toWGS84(y, x, out this.lat, out this.lon);
                                 }
-                                else if ((latMulDeg >= -180.0 && latMulDeg <= 180.0) && (lonMulDeg >= -360.0 && lonMulDeg <= 360.0))
+                                else if ((latMulDeg >= -90.0 && latMulDeg <= 90.0) && (lonMulDeg >= -360.0 && lonMulDeg <= 360.0))
                                 {
                                     lat = latMulDeg;
                                     lon = lonMulDeg;
@@ -622,32 +622,37 @@ namespace ch.taldevik.GPXLib
         }
 
         /// <summary>
-        /// Pass null for waypoints or tracks to skip that kind of element. The reader is not closed
-        /// if parsing throws.
+        /// Pass null for waypoints or tracks to skip that kind of element. The reader is closed
+        /// also if parsing throws.
         /// </summary>
         public void ReadGPX(string path, Waypoints waypoints, Tracks tracks)
         {
             XmlReader reader = XmlReader.Create(path);
-            reader.Read();
-            while (!reader.EOF)
+            try
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.Name == "wpt" && waypoints != null)
+                reader.Read();
+                while (!reader.EOF)
                 {
-                    // ReadWaypoints stops on the first rte or trk, which this loop then looks at.
-                    ReadWaypoints(reader, waypoints);
-                }
-                else if (reader.NodeType == XmlNodeType.Element && reader.Name == "trk" && tracks != null)
-                {
-                    // ReadTracks walks on to the end of the document.
-                    ReadTracks(reader, tracks);
-                }
-                else
-                {
-                    reader.Read();
+                    if (reader.NodeType == XmlNodeType.Element && reader.Name == "wpt" && waypoints != null)
+                    {
+                        // ReadWaypoints stops on the first rte or trk, which this loop then looks at.
+                        ReadWaypoints(reader, waypoints);
+                    }
+                    else if (reader.NodeType == XmlNodeType.Element && reader.Name == "trk" && tracks != null)
+                    {
+                        // ReadTracks walks on to the end of the document.
+                        ReadTracks(reader, tracks);
+                    }
+                    else
+                    {
+                        reader.Read();
+                    }
                 }
             }
-
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
         }
 
         /// <summary>
@@ -1024,8 +1029,8 @@ namespace ch.taldevik.GPXLib
                         start += "Custom_Data:".Length;
                         // The length subtracts one more character, so the character just before
                         // "Custom_End" is never part of the value. Example: "Custom_Data:3.5
-                        // Custom_End" gives "3.5".
-                        return line.Substring(start, end - start - 1);
+                        // Custom_End" gives "3.5", and "Custom_Data:Custom_End" an empty value.
+                        return line.Substring(start, Math.Max(end - start - 1, 0));
                     }
                 }
             }

@@ -115,9 +115,9 @@ namespace ch.taldevik.GPXLib
             IList<TrackSegment> list = new List<TrackSegment>();
             foreach (var seg in trackSegments)
             {
-                // Only segments for which IsWithin holds for the date are returned. Each is a new
-                // clone, and this track's segments stay as they are.
-                if (seg.IsWithin(date))
+                // Segments that end before the date or hold it are returned. Each is a new clone,
+                // and this track's segments stay as they are.
+                if (seg.IsWithin(date) || seg.MaxDate < date)
                 {
                     var before = seg.CreateCloneWithPointsBefore(date);
                     list.Add(before);

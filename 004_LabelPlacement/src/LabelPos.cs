@@ -305,8 +305,8 @@ namespace LabelPlacement
         public float Width { get { return node.Width; } }
         public float Height { get { return node.Height; } }
 
-        public float OffsetHorizontal { get { return h_offset; } set { h_offset = value; } }
-        public float OffsetVertical { get { return v_offset; } set { v_offset = value; } }
+        public float OffsetHorizontal { get { return h_offset; } set { h_offset = value; numberOfOverlaps = -1; numberOfLabelOverlaps = -1; } }
+        public float OffsetVertical { get { return v_offset; } set { v_offset = value; numberOfOverlaps = -1; numberOfLabelOverlaps = -1; } }
 
         /// <summary>
         /// Corner tests use the offsets with EPSILON because the offsets are floats set by sliding
@@ -378,13 +378,13 @@ namespace LabelPlacement
                 {
                     if (this_topleft.y > l2_topleft.y)
                     {
-                        p1y += Height;
+                        p2y += l2.Height;
                         p2x += l2.Width;
                     }
                     else
                     {
                         p2x += l2.Width;
-                        p2y += l2.Height;
+                        p1y += Height;
                     }
                 }
                 else
@@ -392,11 +392,11 @@ namespace LabelPlacement
                     if (this_topleft.y > l2_topleft.y)
                     {
                         p1x += Width;
-                        p1y += Height;
+                        p2y += l2.Height;
                     }
                     else
                     {
-                        p2y += l2.Height;
+                        p1y += Height;
                         p1x += Width;
                     }
                 }
@@ -440,8 +440,8 @@ namespace LabelPlacement
         {
             float oldOverlap = this.TotalOverlapArea;
             // Rundherum yields exactly 2*w + 2*h points; for w = 3 and h = 2 that is 3 + 2 + 3 + 2
-            // = 10, so the arrays of 14 have room to spare. The tail never filled keeps area 0 and
-            // is read by the plateau scan.
+            // = 10, so the arrays of 14 have room to spare. max is then cut to the filled slots,
+            // which the plateau scan reads.
             int max = 2 * (int)Width + 2 * (int)Height + 4;
             int[] xs = new int[max];
             int[] ys = new int[max];
@@ -464,6 +464,7 @@ namespace LabelPlacement
                 maxArea = Math.Max(maxArea, area);
                 i++;
             }
+            max = i;
             // If every position has the same overlap, the label is left where it is.
             if (Math.Abs(minArea - maxArea) > EPSILON)
             {

@@ -64,6 +64,8 @@ namespace Bravebex.Tests.GPXLib
                 Assert.Equal(new[] { 3, 2 }, track.Select(seg => seg.Count));
                 Assert.All(track.SelectMany(seg => seg), p => Assert.Equal(0.0, p.Elevation));
                 Assert.Equal(new DateTime(2020, 5, 1, 12, 0, 0), track[1].MinDate);
+                // Before 12:00:30: all of the first segment and the first point of the second.
+                Assert.Equal(new[] { 3, 1 }, track.GetTrackSegmentsBeforeDate(new DateTime(2020, 5, 1, 12, 0, 30)).Select(seg => seg.Count));
             }
         }
 

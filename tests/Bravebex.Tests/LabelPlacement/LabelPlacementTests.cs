@@ -25,6 +25,11 @@ namespace Bravebex.Tests.LabelPlacement
             return label.Neighbours.Count(n => !n.Unplacable && label.DoesIntersect(n));
         }
 
+        private static LabelPos Label(float x, float y, float w, float h, bool fixedLocation = false)
+        {
+            return new LabelPos(new PointFeature(x, y, w, h, "L") { FixedLocation = fixedLocation }, 0);
+        }
+
         [Fact]
         public void TestProgram_PrintsFourCentresAndTheStatus()
         {
@@ -133,6 +138,44 @@ namespace Bravebex.Tests.LabelPlacement
             Assert.Equal(0, labels[0].NumberOfLabelOverlaps);
             Assert.False(labels[1].IsOverlapping);
             Assert.Equal(2, solution.CountUnlabeledCities);
+        }
+    
+        [Fact]
+        public void Distance_OfDiagonalLabels_IsMeasuredBetweenTheirNearestCorners()
+        {
+            LabelPos a = Label(100, 100, 40, 10), lowerRight = Label(150, 120, 40, 10), upperRight = Label(150, 80, 40, 10);
+            foreach (LabelPos label in new[] { a, lowerRight, upperRight })
+                label.MoveTo(LabelPos.POSITION.BOTTOMRIGHT);
+
+            // Each pair is 10 px apart on both axes.
+            Assert.All(new[] { a.GetDistance(lowerRight), lowerRight.GetDistance(a), a.GetDistance(upperRight), upperRight.GetDistance(a) },
+                d => Assert.Equal(Math.Sqrt(200), d, 3));
+        }
+
+        [Fact]
+        public void SettingAnOffset_CountsTheOverlapsAnew()
+        {
+            LabelPos a = Label(100, 100, 40, 10), b = Label(100, 100, 40, 10);
+            a.AddNeighbour(b);
+            Assert.Equal(1, a.NumberOfOverlaps);
+
+            a.OffsetHorizontal = 100;
+
+            Assert.Equal(0, a.NumberOfOverlaps);
+        }
+
+        [Fact]
+        public void LocalOptimization_MovesTheLabelToTheMiddleOfTheLongestFreeRunRoundItsPoint()
+        {
+            // Fixed boxes left of the point, above it up to x 70.5 and below it up to x 90.5: free are
+            // the offsets from (9, 0) below the point over (0, 0) up to (29, 10) above it.
+            LabelPos label = Label(100, 100, 40, 10);
+            label.AddNeighbour(Label(0, 90, 70.5f, 10, true));
+            label.AddNeighbour(Label(0, 100, 90.5f, 10, true));
+
+            label.DoLocalOptimization();
+
+            Assert.Equal((5f, 10f), (label.OffsetHorizontal, label.OffsetVertical));
         }
     }
 }
