@@ -466,6 +466,7 @@ namespace GarminSpoilerCopy
                                 targetGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
                                 targetGraphics.DrawImage(image, 0, 0, width, height);
                             }
+                            image.Dispose();
 
                             // Landscape results are turned to portrait. Width and height are not
                             // updated after rotating.
@@ -488,6 +489,7 @@ namespace GarminSpoilerCopy
                             {
                                 target.Save(stream, jgpEncoder, myEncoderParameters);
                             }
+                            target.Dispose();
 
                             fullname = outputFile;
                         }
@@ -607,8 +609,8 @@ namespace GarminSpoilerCopy
 
         /// <summary>
         /// Only the Locus mode needs statistics. It counts input files per cache name, meaning the
-        /// name part before the first space, '_' or '-', upper-cased. Those counts are then summed
-        /// per whole-degree cell into numberOfImages. Files with no delimiter are never counted.
+        /// cache code (see CacheCode). Those counts are then summed per whole-degree cell into
+        /// numberOfImages.
         /// </summary>
         private void BuildStatistics (IEnumerable<Waypoint> waypoints, string inputPath)
         {
@@ -619,8 +621,6 @@ namespace GarminSpoilerCopy
 
                 // Build Statistik: Anzahl Bilder je Cache
                 IDictionary<string, int> anzahBilder = new Dictionary<string, int> ();
-
-                char[] delimiters = { ' ', '_', '-' };
 
                 foreach (var file in files)
                 {
@@ -633,19 +633,14 @@ namespace GarminSpoilerCopy
                     }
 
                     // Suchen
-                    int idx = filename.IndexOfAny (delimiters);
+                    string cachename = CacheCode (filename);
 
-                    if (idx != -1)
+                    if (!anzahBilder.ContainsKey (cachename))
                     {
-                        string cachename = filename.Substring (0, idx).ToUpper ();
-
-                        if (!anzahBilder.ContainsKey (cachename))
-                        {
-                            anzahBilder[cachename] = 0;
-                        }
-
-                        anzahBilder[cachename]++;
+                        anzahBilder[cachename] = 0;
                     }
+
+                    anzahBilder[cachename]++;
                 }
 
                 // Anzahl Bilder in der Gegend um den Cache
@@ -701,8 +696,7 @@ namespace GarminSpoilerCopy
             if (numberOfImagesInWaypointDir > maxProOrdner)
             {
                 // Number of subfolders needed. With 450 images in a cell and maxProOrdner 200 this
-                // gives 450/200+1 = 3. It is capped at 10 below, but the grid switch only knows 2
-                // to 9, so 10 falls back to a 1x1 grid.
+                // gives 450/200+1 = 3. It is capped at 10 below, which the grid switch splits 5x2.
                 int multiplicator = (numberOfImagesInWaypointDir/maxProOrdner) + 1;
 
                 // > 10 ??? macht wohl kaum sinn, aber dann wird es eh zu viel
@@ -719,8 +713,12 @@ namespace GarminSpoilerCopy
                 {
                     // Random spread uses Random seeded with maxProOrdner in Main, so the same
                     // input order gives the same folders. In parallel mode the loop order, and
-                    // therefore the result, can vary.
-                    int dir = rnd.Next (multiplicator);
+                    // therefore the result, can vary; the lock keeps the shared Random whole.
+                    int dir;
+                    lock (rnd)
+                    {
+                        dir = rnd.Next (multiplicator);
+                    }
 
                     cacheOutputDir = cacheOutputDir + "_" + dir;
                 }
@@ -770,16 +768,21 @@ namespace GarminSpoilerCopy
                             latCount = 3;
                             lonCount = 3;
                             break;
+
+                        case 10:
+                            latCount = 5;
+                            lonCount = 2;
+                            break;
                     }
 
-                    // Fractional part of the coordinate picks the grid cell. At 47.8 with latCount
-                    // 2, latIndex is (int)(2*0.8) = 1. For negative coordinates the fraction is
-                    // negative, so the index is 0 or negative.
-                    double rest = waypoint.Lat - ((int) waypoint.Lat);
+                    // Fractional part of the coordinate, counted from the degree below it, picks
+                    // the grid cell. At 47.8 with latCount 2, latIndex is (int)(2*0.8) = 1; at -33.8
+                    // the fraction is 0.2, so the index is 0, the southern half.
+                    double rest = waypoint.Lat - Math.Floor(waypoint.Lat);
 
                     int latIndex = (int) (latCount*rest);
 
-                    rest = waypoint.Lon - ((int) waypoint.Lon);
+                    rest = waypoint.Lon - Math.Floor(waypoint.Lon);
 
                     int lonIndex = (int) (lonCount*rest);
 

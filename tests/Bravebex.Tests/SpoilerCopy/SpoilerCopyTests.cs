@@ -15,10 +15,10 @@ namespace Bravebex.Tests.SpoilerCopyTests
     public class SpoilerCopyTests
     {
         /// <summary>GC1AB (two images) and GC1AB2 (one image) in different cells, GC3 without images.</summary>
-        private static (string gpx, string images, string output) Setup(TempFiles tmp)
+        private static (string gpx, string images, string output) Setup(TempFiles tmp, double lat = 47.3, double lon = 8.2)
         {
             string gpx = tmp.Write("caches.gpx", GpxSamples.Header
-                + GpxSamples.Wpt("GC1AB", 47.3, 8.2, "Traditional Cache")
+                + GpxSamples.Wpt("GC1AB", lat, lon, "Traditional Cache")
                 + GpxSamples.Wpt("GC1AB2", 46.9, 7.4, "Multi-cache")
                 + GpxSamples.Wpt("GC3", 46.5, 7.5, "Traditional Cache")
                 + GpxSamples.Footer);
@@ -79,18 +79,19 @@ namespace Bravebex.Tests.SpoilerCopyTests
         }
 
         [Theory]
-        [InlineData(false, "47_8_SW")]
-        [InlineData(true, "47_8_")]
-        public void Locus_SplitsACellThatHoldsMoreThanTheMaximum(bool random, string folder)
+        [InlineData(false, 47.3, 8.2, "47_8_SW")]
+        [InlineData(true, 47.3, 8.2, "47_8_")]
+        [InlineData(false, -33.8, -70.8, "-33_-70_SW")]
+        public void Locus_SplitsACellThatHoldsMoreThanTheMaximum(bool random, double lat, double lon, string folder)
         {
             using (var tmp = new TempFiles())
             {
-                var (gpx, images, output) = Setup(tmp);
+                var (gpx, images, output) = Setup(tmp, lat, lon);
                 var copy = new SpoilerCopy { maxProOrdner = 1, randomDistribution = random, textWriter = new StringWriter() };
 
                 copy.Main(new[] { gpx, images, output });
 
-                string[] cellFolders = System.IO.Directory.GetDirectories(output).Select(Path.GetFileName).Where(d => d.StartsWith("47_8")).ToArray();
+                string[] cellFolders = System.IO.Directory.GetDirectories(output).Select(Path.GetFileName).Where(d => d.StartsWith((int)lat + "_" + (int)lon)).ToArray();
                 Assert.StartsWith(folder, Assert.Single(cellFolders));
             }
         }
