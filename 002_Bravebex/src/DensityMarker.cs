@@ -72,6 +72,8 @@ namespace Bravebex
             Pen pen = new Pen(Color.FromArgb(255, this.color), 2);
 
             g.DrawArc(pen, this.LocalPosition.X - r_focusArea - 2, this.LocalPosition.Y - r_focusArea - 2, 2 * r_focusArea + 4, 2 * r_focusArea + 4, 0, 360);
+            pen.Dispose();
+            brush.Dispose();
 
         }
 

@@ -89,12 +89,13 @@ namespace Bravebex
         }
 
         /// <summary>
-        /// Width and arrow factors are reset first so restyling an existing route gives the same
-        /// look as a new one; beeline routes are drawn thinner.
+        /// Width, dash style and arrow factors are reset first so restyling an existing route gives
+        /// the same look as a new one; beeline routes are drawn thinner.
         /// </summary>
         public void SetStrokeFromTravelMode()
         {
             Stroke.Width = 3;
+            Stroke.DashStyle = DashStyle.Solid;
             ArrowSizeFactor = 1.0f;
             ArrowDistanceFactor = 1.0f;
 
@@ -303,8 +304,8 @@ namespace Bravebex
                     float y = positionTooltip.Y - gMapControl.Core.renderOffset.Y - sz.Height;
                     DrawRoundRectangle(g, tooltipBorderPen, tooltipBackground,
                         x, y, sz.Width + 2, sz.Height, 5.0f);
-                    SolidBrush brush = new SolidBrush(Color.Black);
-                    g.DrawString(tooltipText, tooltipFont, brush, x, y);
+                    g.DrawString(tooltipText, tooltipFont, Brushes.Black, x, y);
+                    tooltipFont.Dispose();
                 }
             }
         }

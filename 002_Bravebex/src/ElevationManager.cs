@@ -333,13 +333,13 @@ public class ElevationManager
     protected void ReadElevationsFromGoogle(IList<Location> locations, bool storeInDB)
     {
         // Both counters count locations, not requests. Beyond 1000, batches get placeholder
-        // entries (elevation 0, resolution -1) that are held in memory only and never queried or
-        // stored.
+        // entries (no elevation, NaN, resolution -1) that are held in memory only and never
+        // queried or stored.
         if (totalQueries > 1000)
         {
             foreach (Location location in locations)
             {
-                var elevation = new LocationElevation(location.Latitude, location.Longitude, 0, -1);
+                var elevation = new LocationElevation(location.Latitude, location.Longitude, double.NaN, -1);
                 locationElevations[elevation.CoordKey] = elevation;
             }
         }

@@ -62,7 +62,8 @@ namespace Bravebex {
                         RectangleF size = new RectangleF(0, 0, TooltipWidth, TooltipHeight);
                         if (!CssValue.SynchronousDownload && !CssValue.OfflineMode) {
                             // The handler removes itself on the first download, so each render
-                            // that subscribes again gets one repaint.
+                            // that subscribes again gets one repaint; it is subscribed once.
+                            CssValue.DownloadComplete -= CssValue_DownloadComplete;
                             CssValue.DownloadComplete += CssValue_DownloadComplete;
                         }
                         try {
@@ -73,6 +74,7 @@ namespace Bravebex {
                         } catch {
                         }
                         g.Transform = trans;
+                        trans.Dispose();
                     }
                 }
             } catch (Exception ex) {

@@ -26,9 +26,9 @@ namespace Bravebex {
                     // so no city is selected twice.
                     do {
                         // With probability chanceToUseCloseCity percent (0..100) a neighbour from
-                        // CloseCities is tried, otherwise any city; a city with no close cities
+                        // CloseCities is tried, otherwise any city; a city with no free close city
                         // always falls back to a uniform pick.
-                        nextCity = random.Next( 100 ) < chanceToUseCloseCity && cityList[prevCity].CloseCities.Count > 0
+                        nextCity = random.Next( 100 ) < chanceToUseCloseCity && cityList[prevCity].CloseCities.Exists( c => tour[c].ConnectionPrev == -1 && c != prevCity )
                             ? cityList[prevCity].CloseCities[random.Next( cityList[prevCity].CloseCities.Count )]
                             : random.Next( cityList.Count );
                     } while ( tour[nextCity].ConnectionPrev != -1 || nextCity == prevCity );

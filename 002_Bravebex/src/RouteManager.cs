@@ -53,6 +53,8 @@ namespace Bravebex
 
         private int anzahlRouten;
         private bool preloaded;
+        // the area that LoadRoutes has read for each travel mode and its options
+        private readonly IDictionary<(TRAVEL_MODE, int), RectLatLng> preloadedAreas = new ConcurrentDictionary<(TRAVEL_MODE, int), RectLatLng>();
         private int anzahlErzeugteRouten;
 
         public readonly SQLiteRouteCache sqLiteRouteCache;
@@ -142,6 +144,7 @@ namespace Bravebex
                     this.anzahlRouten++;
                 }
             }
+            preloadedAreas[(travelMode, BuildOptions(travelMode))] = RectLatLng.FromLTRB(from.Lng, to.Lat, to.Lng, from.Lat);
 
             // load data for Optimum route types (then we will calculate the best route)
             if (travelMode == TRAVEL_MODE.CAR_OPTIMUM)
@@ -268,229 +271,237 @@ namespace Bravebex
                 // not start the same calculation again.
                 pendingCalculations.Add(key);
 
-                // not this route is not in MAP Data in Memory
-                GCRoute gcRoute = null;
+                try
+                {
+                    // not this route is not in MAP Data in Memory
+                    GCRoute gcRoute = null;
 
-                // Optimum and beeline modes are never read from the database. Optimum results are
-                // assembled from the single-provider routes, and beeline routes are computed
-                // locally.
-                if (desiredTravelMode != TRAVEL_MODE.BEELINE && desiredTravelMode != TRAVEL_MODE.FOOT_OPTIMUM && desiredTravelMode != TRAVEL_MODE.CAR_OPTIMUM && desiredTravelMode != TRAVEL_MODE.BICYCLE_OPTIMUM)
-                {
-                    gcRoute = this.GetRouteFromDatabase(from, to, desiredTravelMode);
-                }
-
-                // if some good data are there
-                if (gcRoute != null)
-                {
-                    this.anzahlRouten++;
-                }
-                else
-                {
-                    // if we have to calculate routes
-                    if (generateRoutes && !offlineMode)
+                    // Optimum and beeline modes are never read from the database. Optimum results are
+                    // assembled from the single-provider routes, and beeline routes are computed
+                    // locally.
+                    if (desiredTravelMode != TRAVEL_MODE.BEELINE && desiredTravelMode != TRAVEL_MODE.FOOT_OPTIMUM && desiredTravelMode != TRAVEL_MODE.CAR_OPTIMUM && desiredTravelMode != TRAVEL_MODE.BICYCLE_OPTIMUM)
                     {
-                        if (desiredTravelMode == TRAVEL_MODE.GOOGLE_DRIVE || desiredTravelMode == TRAVEL_MODE.GOOGLE_WALK || desiredTravelMode == TRAVEL_MODE.GOOGLE_BICYCLE)
-                        {
-                            gcRoute = GoogleRouteProvider.GetRoute(from, to, desiredTravelMode);
-                        }
-
-                        else if (desiredTravelMode == TRAVEL_MODE.OSM_CAR || desiredTravelMode == TRAVEL_MODE.OSM_FOOT)
-                        {
-                            GMapProvider mapProvider = GMapProviders.OpenStreetMap;
-                            bool avoidHighways = this.AvoidHighways;
-                            bool walking = (desiredTravelMode == TRAVEL_MODE.OSM_FOOT);
-
-                            MapRoute mapRoute = ((OpenStreetMapProviderBase)mapProvider).GetRoute(@from, to, avoidHighways, walking, zoomLevel, false);
-
-                            if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
-                            {
-                                gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
-                            }
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.OSM_BICYCLE)
-                        {
-                            MapRoute mapRoute = GMapProviders.OpenStreetMap.GetRoute(from, to, true, false, zoomLevel, false);
-
-                            if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
-                            {
-                                gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
-                            }
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.BING_CAR || desiredTravelMode == TRAVEL_MODE.BING_BICYCLE || desiredTravelMode == TRAVEL_MODE.BING_FOOT)
-                        {
-                            bool walking = (desiredTravelMode == TRAVEL_MODE.BING_FOOT);
-
-                            bool avoidHighways = (this.AvoidHighways || desiredTravelMode == TRAVEL_MODE.BING_BICYCLE ||
-                                                  desiredTravelMode == TRAVEL_MODE.BING_FOOT);
-
-                            MapRoute mapRoute = ((RoutingProvider)GMapProviders.BingMap).GetRoute(from, to, avoidHighways, walking, zoomLevel, false);
-
-                            if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
-                            {
-                                gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
-                            }
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.GRAPHHOPPER_CAR || desiredTravelMode == TRAVEL_MODE.GRAPHHOPPER_BICYCLE || desiredTravelMode == TRAVEL_MODE.GRAPHHOPPER_FOOT)
-                        {
-                            MapRoute mapRoute = GraphhopperRouteProvider.GetRoute(from, to, desiredTravelMode);
-
-                            if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
-                            {
-                                gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
-                            }
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.BROUTER)
-                        {
-                            gcRoute = BRouterRouteProvider.GetRoute(from, to, bRouterProfile, bRouterAlternative, noGoPoints);
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.FOOT_OPTIMUM)
-                        {
-                            GCRoute googleRoute = null;
-                            // Each provider runs on its own task through the recursive GetRoute,
-                            // which caches and stores each result under that provider's key.
-                            // WaitAll blocks until all of them finish, and an exception in any
-                            // task is rethrown here as an AggregateException.
-                            Task googleTask = Task.Factory.StartNew(() => { googleRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_WALK, true); });
-
-                            GCRoute bingRoute = null;
-                            Task bingTask = Task.Factory.StartNew(() => { bingRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_FOOT, true); });
-
-                            GCRoute cmRoute = null;
-                            Task cmTask = Task.Factory.StartNew(() => { cmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_FOOT, true); });
-
-                            Task.WaitAll(new[] { googleTask, bingTask, cmTask });
-                            gcRoute = this.GetBetterRoute(googleRoute, bingRoute, cmRoute, zoomLevel);
-                            // An optimum result is the route of one provider, which already went
-                            // into the database under its own mode through the recursive call, so
-                            // it is not stored again under the optimum key.
-                            tryCaching = false;
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.CAR_OPTIMUM)
-                        {
-                            GCRoute googleRoute = null;
-                            Task googleTask = Task.Factory.StartNew(() => { googleRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_DRIVE, true); });
-
-                            GCRoute osmRoute = null;
-                            Task osmTask = Task.Factory.StartNew(() => { osmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_CAR, true); }); 
-
-                            GCRoute bingRoute = null;
-                            Task bingTask = Task.Factory.StartNew(() => { bingRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_CAR, true); });
-
-                            GCRoute cmRoute = null;
-                            Task cmTask = Task.Factory.StartNew(() => { cmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_CAR, true); });
-
-                            Task.WaitAll(new[] { googleTask, osmTask, bingTask, cmTask });
-                            gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
-                            tryCaching = false;
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.BICYCLE_OPTIMUM)
-                        {
-                            GCRoute googleRoute = null;
-                            Task googleTask = Task.Factory.StartNew(() => { googleRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_BICYCLE, true); });
-
-                            GCRoute osmRoute = null;
-                            Task osmTask = Task.Factory.StartNew(() => { osmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_BICYCLE, true); });
-
-                            GCRoute bingRoute = null;
-                            Task bingTask = Task.Factory.StartNew(() => { bingRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_BICYCLE, true); });
-
-                            GCRoute cmRoute = null;
-                            Task cmTask = Task.Factory.StartNew(() => { cmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, true); });
-
-                            Task.WaitAll(new[] { googleTask, osmTask, bingTask, cmTask });
-                            gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
-                            tryCaching = false;
-                        }
-
-                        if (gcRoute != null)
-                        {
-                            if (tryCaching)
-                            {
-                                // These counters are plain ++ on fields while GetRoute runs on
-                                // several tasks at once, so the counts can fall short under
-                                // concurrency.
-                                this.anzahlErzeugteRouten++;
-                                this.anzahlRouten++;
-                                sqLiteRouteCache.InsertRoute(from.Lat, from.Lng, to.Lat, to.Lng, desiredTravelMode, gcRoute.PolyLine, gcRoute.RealRouteDistance, gcRoute.Duration, BuildOptions(desiredTravelMode));
-                            }
-                        }
+                        gcRoute = this.GetRouteFromDatabase(from, to, desiredTravelMode);
                     }
-                    else // we have not to calculate routes
+
+                    // if some good data are there
+                    if (gcRoute != null)
                     {
-                        if (desiredTravelMode == TRAVEL_MODE.FOOT_OPTIMUM)
-                        {
-                            GCRoute googleRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_WALK, false);
-                            GCRoute bingRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_FOOT, false);
-                            GCRoute cmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_FOOT, false);
-
-                            gcRoute = this.GetBetterRoute(googleRoute, bingRoute, cmRoute, zoomLevel);
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.CAR_OPTIMUM)
-                        {
-                            GCRoute googleRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_DRIVE, false);
-                            GCRoute osmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_CAR, false);
-                            GCRoute bingRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_CAR, false);
-                            GCRoute cmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_CAR, false);
-
-                            gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
-                        }
-                        else if (desiredTravelMode == TRAVEL_MODE.BICYCLE_OPTIMUM)
-                        {
-                            GCRoute googleRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_BICYCLE, false);
-                            GCRoute osmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_BICYCLE, false);
-                            GCRoute bingRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_BICYCLE, false);
-                            GCRoute cmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, false);
-
-                            gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
-                        }
-                    }
-                }
-
-                // Pending is cleared in every branch so waiting callers stop waiting. If a
-                // provider call throws, nothing here removes the key, and later callers for that
-                // key wait out the full pause.
-                if (gcRoute != null)
-                {
-                    routeCache[key] = gcRoute;
-                    pendingCalculations.Remove(key);
-                }
-                else // if we did not find any data we calculate the estimated straight line route
-                {
-                    if (desiredTravelMode == TRAVEL_MODE.BEELINE)
-                    {
-                        gcRoute = new GCRoute(@from, to, zoomLevel, @from.ToString(), TRAVEL_MODE.BEELINE, desiredTravelMode);
-                        // A straight line is shorter than any real path, so BEELINE distances are
-                        // stretched by 1.5 to give a usable estimate.
-                        gcRoute.RealRouteDistance *= 1.5;
-
-                        routeCache[key] = gcRoute;
-                        this.anzahlLuflinien++;
-                    }
-                    else if (generateRoutes)
-                    {
-                        // Routing was attempted and found nothing. The route is marked
-                        // BEELINE_ERROR and its distance multiplied by 10, so that GetBetterRoute
-                        // rates it far worse than any real route.
-                        gcRoute = new GCRoute(@from, to, zoomLevel, @from.ToString(), TRAVEL_MODE.BEELINE, desiredTravelMode);
-                        gcRoute.RealRouteDistance *= 10;
-                        gcRoute.TravelMode = TRAVEL_MODE.BEELINE_ERROR;
-
-                        routeCache[key] = gcRoute;
+                        Interlocked.Increment(ref this.anzahlRouten);
                     }
                     else
                     {
-                        // Without permission to generate, this caches a plain beeline under the
-                        // BEELINE key and then switches key to it. Nothing is stored under the
-                        // requested key, so a later call with generateRoutes can still compute the
-                        // real route.
-                        this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BEELINE, false);
-                        // The original key is released here because the key variable changes on
-                        // the next line, and the Remove below then clears the BEELINE key instead.
-                        pendingCalculations.Remove(key);
-                        key = MakeKey(@from, to, TRAVEL_MODE.BEELINE, BuildOptions(TRAVEL_MODE.BEELINE));
+                        // if we have to calculate routes
+                        if (generateRoutes && !offlineMode)
+                        {
+                            if (desiredTravelMode == TRAVEL_MODE.GOOGLE_DRIVE || desiredTravelMode == TRAVEL_MODE.GOOGLE_WALK || desiredTravelMode == TRAVEL_MODE.GOOGLE_BICYCLE)
+                            {
+                                gcRoute = GoogleRouteProvider.GetRoute(from, to, desiredTravelMode);
+                            }
+
+                            else if (desiredTravelMode == TRAVEL_MODE.OSM_CAR || desiredTravelMode == TRAVEL_MODE.OSM_FOOT)
+                            {
+                                GMapProvider mapProvider = GMapProviders.OpenStreetMap;
+                                bool avoidHighways = this.AvoidHighways;
+                                bool walking = (desiredTravelMode == TRAVEL_MODE.OSM_FOOT);
+
+                                MapRoute mapRoute = ((OpenStreetMapProviderBase)mapProvider).GetRoute(@from, to, avoidHighways, walking, zoomLevel, false);
+
+                                if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
+                                {
+                                    gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
+                                }
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.OSM_BICYCLE)
+                            {
+                                MapRoute mapRoute = GMapProviders.OpenStreetMap.GetRoute(from, to, true, false, zoomLevel, false);
+
+                                if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
+                                {
+                                    gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
+                                }
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.BING_CAR || desiredTravelMode == TRAVEL_MODE.BING_BICYCLE || desiredTravelMode == TRAVEL_MODE.BING_FOOT)
+                            {
+                                bool walking = (desiredTravelMode == TRAVEL_MODE.BING_FOOT);
+
+                                bool avoidHighways = (this.AvoidHighways || desiredTravelMode == TRAVEL_MODE.BING_BICYCLE ||
+                                                      desiredTravelMode == TRAVEL_MODE.BING_FOOT);
+
+                                MapRoute mapRoute = ((RoutingProvider)GMapProviders.BingMap).GetRoute(from, to, avoidHighways, walking, zoomLevel, false);
+
+                                if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
+                                {
+                                    gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
+                                }
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.GRAPHHOPPER_CAR || desiredTravelMode == TRAVEL_MODE.GRAPHHOPPER_BICYCLE || desiredTravelMode == TRAVEL_MODE.GRAPHHOPPER_FOOT)
+                            {
+                                MapRoute mapRoute = GraphhopperRouteProvider.GetRoute(from, to, desiredTravelMode);
+
+                                if (mapRoute != null && mapRoute.From != null && mapRoute.To != null)
+                                {
+                                    gcRoute = new GCRoute(from, to, mapRoute, desiredTravelMode);
+                                }
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.BROUTER)
+                            {
+                                gcRoute = BRouterRouteProvider.GetRoute(from, to, bRouterProfile, bRouterAlternative, noGoPoints);
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.FOOT_OPTIMUM)
+                            {
+                                GCRoute googleRoute = null;
+                                // Each provider runs on its own task through the recursive GetRoute,
+                                // which caches and stores each result under that provider's key.
+                                // WaitAll blocks until all of them finish, and an exception in any
+                                // task is rethrown here as an AggregateException.
+                                Task googleTask = Task.Factory.StartNew(() => { googleRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_WALK, true); });
+
+                                GCRoute bingRoute = null;
+                                Task bingTask = Task.Factory.StartNew(() => { bingRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_FOOT, true); });
+
+                                GCRoute cmRoute = null;
+                                Task cmTask = Task.Factory.StartNew(() => { cmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_FOOT, true); });
+
+                                Task.WaitAll(new[] { googleTask, bingTask, cmTask });
+                                gcRoute = this.GetBetterRoute(googleRoute, bingRoute, cmRoute, zoomLevel);
+                                // An optimum result is the route of one provider, which already went
+                                // into the database under its own mode through the recursive call, so
+                                // it is not stored again under the optimum key.
+                                tryCaching = false;
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.CAR_OPTIMUM)
+                            {
+                                GCRoute googleRoute = null;
+                                Task googleTask = Task.Factory.StartNew(() => { googleRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_DRIVE, true); });
+
+                                GCRoute osmRoute = null;
+                                Task osmTask = Task.Factory.StartNew(() => { osmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_CAR, true); }); 
+
+                                GCRoute bingRoute = null;
+                                Task bingTask = Task.Factory.StartNew(() => { bingRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_CAR, true); });
+
+                                GCRoute cmRoute = null;
+                                Task cmTask = Task.Factory.StartNew(() => { cmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_CAR, true); });
+
+                                Task.WaitAll(new[] { googleTask, osmTask, bingTask, cmTask });
+                                gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
+                                tryCaching = false;
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.BICYCLE_OPTIMUM)
+                            {
+                                GCRoute googleRoute = null;
+                                Task googleTask = Task.Factory.StartNew(() => { googleRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_BICYCLE, true); });
+
+                                GCRoute osmRoute = null;
+                                Task osmTask = Task.Factory.StartNew(() => { osmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_BICYCLE, true); });
+
+                                GCRoute bingRoute = null;
+                                Task bingTask = Task.Factory.StartNew(() => { bingRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_BICYCLE, true); });
+
+                                GCRoute cmRoute = null;
+                                Task cmTask = Task.Factory.StartNew(() => { cmRoute = this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, true); });
+
+                                Task.WaitAll(new[] { googleTask, osmTask, bingTask, cmTask });
+                                gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
+                                tryCaching = false;
+                            }
+
+                            if (gcRoute != null)
+                            {
+                                if (tryCaching)
+                                {
+                                    // GetRoute runs on several tasks at once, so the counters are
+                                    // increased atomically.
+                                    Interlocked.Increment(ref this.anzahlErzeugteRouten);
+                                    Interlocked.Increment(ref this.anzahlRouten);
+                                    sqLiteRouteCache.InsertRoute(from.Lat, from.Lng, to.Lat, to.Lng, desiredTravelMode, gcRoute.PolyLine, gcRoute.RealRouteDistance, gcRoute.Duration, BuildOptions(desiredTravelMode));
+                                }
+                            }
+                        }
+                        else // we have not to calculate routes
+                        {
+                            if (desiredTravelMode == TRAVEL_MODE.FOOT_OPTIMUM)
+                            {
+                                GCRoute googleRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_WALK, false);
+                                GCRoute bingRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_FOOT, false);
+                                GCRoute cmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_FOOT, false);
+
+                                gcRoute = this.GetBetterRoute(googleRoute, bingRoute, cmRoute, zoomLevel);
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.CAR_OPTIMUM)
+                            {
+                                GCRoute googleRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_DRIVE, false);
+                                GCRoute osmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_CAR, false);
+                                GCRoute bingRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_CAR, false);
+                                GCRoute cmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_CAR, false);
+
+                                gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
+                            }
+                            else if (desiredTravelMode == TRAVEL_MODE.BICYCLE_OPTIMUM)
+                            {
+                                GCRoute googleRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GOOGLE_BICYCLE, false);
+                                GCRoute osmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.OSM_BICYCLE, false);
+                                GCRoute bingRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.BING_BICYCLE, false);
+                                GCRoute cmRoute = GetRoute(from, to, zoomLevel, TRAVEL_MODE.GRAPHHOPPER_BICYCLE, false);
+
+                                gcRoute = this.GetBetterRoute(osmRoute, googleRoute, bingRoute, cmRoute, zoomLevel);
+                            }
+                        }
                     }
 
+                    // Pending is cleared in every branch so waiting callers stop waiting. A beeline,
+                    // which an optimum gets without permission to generate, is not kept under this key.
+                    if (gcRoute != null && gcRoute.TravelMode != TRAVEL_MODE.BEELINE)
+                    {
+                        routeCache[key] = gcRoute;
+                        pendingCalculations.Remove(key);
+                    }
+                    else // if we did not find any data we calculate the estimated straight line route
+                    {
+                        if (desiredTravelMode == TRAVEL_MODE.BEELINE)
+                        {
+                            gcRoute = new GCRoute(@from, to, zoomLevel, @from.ToString(), TRAVEL_MODE.BEELINE, desiredTravelMode);
+                            // A straight line is shorter than any real path, so BEELINE distances are
+                            // stretched by 1.5 to give a usable estimate.
+                            gcRoute.RealRouteDistance *= 1.5;
+
+                            routeCache[key] = gcRoute;
+                            Interlocked.Increment(ref this.anzahlLuflinien);
+                        }
+                        else if (generateRoutes && !offlineMode)
+                        {
+                            // Routing was attempted and found nothing. The route is marked
+                            // BEELINE_ERROR and its distance multiplied by 10, so that GetBetterRoute
+                            // rates it far worse than any real route.
+                            gcRoute = new GCRoute(@from, to, zoomLevel, @from.ToString(), TRAVEL_MODE.BEELINE, desiredTravelMode);
+                            gcRoute.RealRouteDistance *= 10;
+                            gcRoute.TravelMode = TRAVEL_MODE.BEELINE_ERROR;
+
+                            routeCache[key] = gcRoute;
+                        }
+                        else
+                        {
+                            // Without permission to generate, or offline, this caches a plain
+                            // beeline under the BEELINE key and then switches key to it. Nothing is
+                            // stored under the requested key, so a later call with generateRoutes can
+                            // still compute the real route.
+                            this.GetRoute(from, to, zoomLevel, TRAVEL_MODE.BEELINE, false);
+                            // The original key is released here because the key variable changes on
+                            // the next line, and the Remove below then clears the BEELINE key instead.
+                            pendingCalculations.Remove(key);
+                            key = MakeKey(@from, to, TRAVEL_MODE.BEELINE, BuildOptions(TRAVEL_MODE.BEELINE));
+                        }
+
+                        pendingCalculations.Remove(key);
+                    }
+                }
+                catch
+                {
+                    // A provider or task that throws releases the key, so later callers do not
+                    // wait for it.
                     pendingCalculations.Remove(key);
+                    throw;
                 }
             }
             // Reached from every path: cache hit, newly computed route, BEELINE and BEELINE_ERROR
@@ -540,20 +551,21 @@ namespace Bravebex
             }
 
             // When exactly one of the two routes is a beeline, that beeline is replaced by a route
-            // from the counterpart provider of the other route (Google and OSM swap). A mode that
-            // OtherTravelMode does not map yields BEELINE again.
+            // from the counterpart provider of the other route (Google and OSM swap), as far as
+            // memory or the database hold it. A beeline comes only where no route may be generated.
+            // A mode that OtherTravelMode does not map yields BEELINE again.
             if ((route1.TravelMode == TRAVEL_MODE.BEELINE && route2.TravelMode != TRAVEL_MODE.BEELINE) ||
                 (route2.TravelMode == TRAVEL_MODE.BEELINE && route1.TravelMode != TRAVEL_MODE.BEELINE))
             {
                 if (route1.TravelMode == TRAVEL_MODE.BEELINE)
                 {
                     TRAVEL_MODE otherTravelMode = OtherTravelMode(route2);
-                    route1 = this.GetRoute(route1.RealFrom, route1.RealTo, zoomLevel, otherTravelMode, true);
+                    route1 = this.GetRoute(route1.RealFrom, route1.RealTo, zoomLevel, otherTravelMode, false);
                 }
                 if (route2.TravelMode == TRAVEL_MODE.BEELINE)
                 {
                     TRAVEL_MODE otherTravelMode = OtherTravelMode(route1);
-                    route2 = this.GetRoute(route2.RealFrom, route2.RealTo, zoomLevel, otherTravelMode, true);
+                    route2 = this.GetRoute(route2.RealFrom, route2.RealTo, zoomLevel, otherTravelMode, false);
                 }
             }
 
@@ -606,9 +618,11 @@ namespace Bravebex
 
         private GCRoute GetRouteFromDatabase(PointLatLng from, PointLatLng to, TRAVEL_MODE desiredTravelMode)
         {
-            // Once LoadRoutes has pulled the matching area into memory, a cache miss is taken to
-            // mean the database has nothing either, so it is not queried.
-            if (this.preloaded)
+            // Once LoadRoutes has pulled the area of both ends into memory for this mode and its
+            // options, a cache miss is taken to mean the database has nothing either, so it is not
+            // queried.
+            RectLatLng area;
+            if (preloadedAreas.TryGetValue((desiredTravelMode, BuildOptions(desiredTravelMode)), out area) && area.Contains(from) && area.Contains(to))
             {
                 return null;
             }
@@ -634,9 +648,9 @@ namespace Bravebex
                 GCRoute gcRoute = entry.Value;
                 if (gcRoute.TravelMode == travelMode)
                 {
-                    // Memory entries are dropped if either end lies in the rectangle. RouteFrom is
-                    // used here, while LoadRoutes keys routes by RealFrom.
-                    if (rect.Contains(gcRoute.RealTo) || rect.Contains(gcRoute.RouteFrom))
+                    // Memory entries are dropped if either end lies in the rectangle, by the
+                    // requested ends as the database keeps them.
+                    if (rect.Contains(gcRoute.RealTo) || rect.Contains(gcRoute.RealFrom))
                     {
                         keys.Add(entry.Key);
                     }

@@ -103,10 +103,16 @@ namespace Bravebex
         public void CommitTransaction(DbTransaction tr)
         {
             var cnx = tr.Connection;
-            tr.Commit();
-            tr.Dispose();
-            cnx.Close();
-            cnx.Dispose();
+            try
+            {
+                tr.Commit();
+            }
+            finally
+            {
+                tr.Dispose();
+                cnx.Close();
+                cnx.Dispose();
+            }
         }
 
         public void InsertElevation(double lat, double lon, double elevation, double resolution, string source)

@@ -264,9 +264,9 @@ namespace Bravebex
         /// <returns>Number of deleted rows.</returns>
         public int CleanUpDB(int maxTage)
         {
-            // The cutoff is built from local time while creationDate is UTC; maxTage of 0 sets the
-            // cutoff to now and removes every row written before it.
-            DateTime minDate = DateTime.Now.Subtract(new TimeSpan(maxTage, 0, 0, 0));
+            // The cutoff is built from UTC, as creationDate is; maxTage of 0 sets the cutoff to now
+            // and removes every row written before it.
+            DateTime minDate = DateTime.UtcNow.Subtract(new TimeSpan(maxTage, 0, 0, 0));
             int deletedRows = 0;
             try
             {

@@ -53,6 +53,7 @@ namespace Bravebex.Controls
       this.filterCombobox.Name = "filterCombobox";
       this.filterCombobox.Size = new System.Drawing.Size(209, 20);
       this.filterCombobox.TabIndex = 1;
+      this.filterCombobox.SelectedIndexChanged += new System.EventHandler(this.combobox_SelectedIndexChanged);
       this.filterCombobox.TextChanged += new System.EventHandler(this.filterCombobox_TextChanged);
       this.filterCombobox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.combobox_KeyPress);
       // 

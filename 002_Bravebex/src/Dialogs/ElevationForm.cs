@@ -228,6 +228,7 @@ namespace Bravebex.Dialogs
                     // Distanz wird im GCRoute schon in km gerechnet
                     GCRoute gcRoute = RouteManager.Instance.GetRoute(wp1, wp2, this.tour.Cities.ZoomLevel, this.tour.Cities.TravelMode, true);
                     this.dist += gcRoute.StartDistance * 1000;
+                    checkPoint = PointLatLng.Empty;
 
                     // Punkte der Route verwenden
                     foreach (PointLatLng p in gcRoute.ReducedPointsFine)
@@ -240,9 +241,9 @@ namespace Bravebex.Dialogs
                             ele = newele;
                         }
 
-                        // checkPoint is set only by route points and never reset between legs. A
-                        // leg's first route point is therefore measured from the last point of the
-                        // previous leg.
+                        // checkPoint is reset at each leg's start, as StartDistance already covers
+                        // the way to its first route point; each later one is measured from the
+                        // one before.
                         if (checkPoint != PointLatLng.Empty)
                         {
                             // GetDistance is in km, while dist is kept in metres.
@@ -363,9 +364,9 @@ namespace Bravebex.Dialogs
 
             int sign = Math.Sign(val);
             val = Math.Abs(val);
-            // The cast truncates toward zero. For 112.5, Log10 is 2.05, so exp is 2 and the
-            // mantissa is 1.125.
-            int exp = (int)Math.Log10(val);
+            // Floor rounds down, also below 1. For 112.5, Log10 is 2.05, so exp is 2 and the
+            // mantissa is 1.125; for 0.2 exp is -1 and the mantissa 2.
+            int exp = (int)Math.Floor(Math.Log10(val));
             double tenpow = Math.Pow(10, exp);
             val /= tenpow;
 
@@ -519,6 +520,7 @@ namespace Bravebex.Dialogs
                 // Text um -45° gedreht zeichnen
                 gr.RotateTransform(-45);
                 gr.DrawString(str, fnt, brsh, bLeft, bBottom);
+                fnt.Dispose();
                 // Always reset the tranforms after your done so when the chart
                 // is refreshed it shells not try to tranform something that
                 // has already been transform causing it to squeeze off the image!

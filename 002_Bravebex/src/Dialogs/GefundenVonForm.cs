@@ -117,11 +117,12 @@ namespace Bravebex.Dialogs {
       string gsakFilename = InputControl.getGsakFileName(filename);
       // FailIfMissing makes Open throw when the file does not exist, instead of creating an empty
       // database.
-      SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source=\"{0}\";FailIfMissing=True;Pooling=True;Read Only=False;JournalMode=Persist;Synchronous=Off", gsakFilename));
-      conn.Open();
-      ISet<string> customFields = GSAKReader.ReadCustomFields(conn);
-      conn.Close();
-      return customFields.Contains("GefundenVon");
+      using (SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source=\"{0}\";FailIfMissing=True;Pooling=True;Read Only=False;JournalMode=Persist;Synchronous=Off", gsakFilename))) {
+        conn.Open();
+        ISet<string> customFields = GSAKReader.ReadCustomFields(conn);
+        conn.Close();
+        return customFields.Contains("GefundenVon");
+      }
     }
 
     protected void CollectData() {

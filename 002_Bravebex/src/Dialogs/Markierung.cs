@@ -43,7 +43,7 @@ namespace Bravebex.Dialogs
         }
         /// <summary>
         /// Restores the six comma-separated fields written by ToString. Fewer than six parts leaves
-        /// every field unchanged. The fields are set directly, so a cached Pen is not reset here.
+        /// every field unchanged. The fields are set directly, and the cached Pen is dropped.
         /// </summary>
         public void FromString(string text)
         {
@@ -59,6 +59,7 @@ namespace Bravebex.Dialogs
                 groesse = int.Parse(parts[3]);
                 angleFrom = int.Parse(parts[4]);
                 angleTo = int.Parse(parts[5]);
+                pen = null;
             }
         }
 

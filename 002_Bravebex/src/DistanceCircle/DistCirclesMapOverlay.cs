@@ -52,24 +52,27 @@ namespace Bravebex.DistanceCircle
         public void InitProperties()
         {
             // Defaults apply when the profile has no value; the three sets form inner, middle and
-            // outer rings.
-            string strSizesKernel = profile.GetValue("DistCircles", "Sizes1", "0.1, 0.2, 0.3, 0.5, 0.75");
+            // outer rings. They are written in the current culture, as FromCSVToDoubleArray reads them.
+            string strSizesKernel = profile.GetValue("DistCircles", "Sizes1", string.Join("; ", new[] { 0.1, 0.2, 0.3, 0.5, 0.75 }));
             Color strColorKernel = Color.FromArgb(profile.GetValue("DistCircles", "Color1", Color.Red.ToArgb()));
             // The setting is read as an integer and then widened to a float width.
             Single strThicknessKernel = profile.GetValue("DistCircles", "Thickness1", 1);
             distCircle1Marker.Sizes = FromCSVToDoubleArray(strSizesKernel);
+            distCircle1Marker.Pen.Dispose();
             distCircle1Marker.Pen = new Pen(strColorKernel, strThicknessKernel);
 
             string strSizesInner = profile.GetValue("DistCircles", "Sizes2", "1");
             Color strColorInner = Color.FromArgb(profile.GetValue("DistCircles", "Color2", Color.DarkRed.ToArgb()));
             Single strThicknessInner = profile.GetValue("DistCircles", "Thickness2", 3);
             distCircle2Marker.Sizes = FromCSVToDoubleArray(strSizesInner);
+            distCircle2Marker.Pen.Dispose();
             distCircle2Marker.Pen = new Pen(strColorInner, strThicknessInner);
 
-            string strSizesOuter = profile.GetValue("DistCircles", "Sizes3", "1.5, 2, 2.5, 5, 10, 20, 50");
+            string strSizesOuter = profile.GetValue("DistCircles", "Sizes3", string.Join("; ", new[] { 1.5, 2, 2.5, 5, 10, 20, 50 }));
             Color strColorOuter = Color.FromArgb(profile.GetValue("DistCircles", "Color3", Color.Maroon.ToArgb()));
             Single strThicknessOuter = profile.GetValue("DistCircles", "Thickness3", 1);
             distCircle3Marker.Sizes = FromCSVToDoubleArray(strSizesOuter);
+            distCircle3Marker.Pen.Dispose();
             distCircle3Marker.Pen = new Pen(strColorOuter, strThicknessOuter);
         }
 

@@ -77,9 +77,8 @@ namespace Bravebex.HGT
         {
             lock (this)
             {
-                // Throws NullReferenceException when no file is registered for the cell, since
-                // GetHgtFile then returns null.
-                return GetHgtFile(lat, lon).GetBicubicElevation(lat, lon);
+                // NaN, no elevation, when no file is registered for the cell.
+                return GetHgtFile(lat, lon)?.GetBicubicElevation(lat, lon) ?? double.NaN;
             }
         }
 

@@ -165,14 +165,14 @@ namespace Bravebex.HGT
 
             var maximumIndex = linearResolution - 1;
 
-            // Column index is determined by longitude
-            var columnIndex = (int)Math.Floor(maximumIndex * fractionalLongitude);
+            // Column index is determined by longitude; on the east edge the last two columns are
+            // taken.
+            var columnIndex = Math.Min((int)Math.Floor(maximumIndex * fractionalLongitude), maximumIndex - 1);
 
-            // Row index is determinted by latitude
-            var rowIndex = maximumIndex - (int)Math.Floor(maximumIndex * fractionalLatitude);
+            // Row index is determinted by latitude; on the north edge the first two rows are taken.
+            var rowIndex = Math.Max(maximumIndex - (int)Math.Floor(maximumIndex * fractionalLatitude), 1);
 
-            // The sample above is one row lower in index; at the north edge it clamps to the same
-            // row.
+            // The sample above is one row lower in index.
             var rowIndex0 = Math.Max(rowIndex - 1, 0);
             var columnIndex1 = Math.Min(columnIndex + 1, maximumIndex);
             /**
@@ -187,7 +187,6 @@ namespace Bravebex.HGT
 
             var yl = (double)(maximumIndex - rowIndex) / maximumIndex;
             var yu = (double)(maximumIndex - rowIndex0) / maximumIndex;
-            // With clamped neighbours yu equals yl and the division gives NaN or infinity.
             var fy = (fractionalLatitude - yl) / (yu - yl);
             var r1 = q11 * (1 - fy) + q12 * fy;
             var r2 = q21 * (1 - fy) + q22 * fy;
@@ -219,16 +218,17 @@ namespace Bravebex.HGT
 
             var maximumIndex = linearResolution - 1;
 
-            // Column index is determined by longitude
-            var columnIndex = (int)Math.Floor(maximumIndex * fractionalLongitude);
+            // Column index is determined by longitude; on the east edge the last two columns are
+            // taken.
+            var columnIndex = Math.Min((int)Math.Floor(maximumIndex * fractionalLongitude), maximumIndex - 1);
             // Indices are clamped at the edges, so border points repeat edge samples instead of
             // reading the neighbouring cell.
             var columnIndex0 = Math.Max(columnIndex - 1, 0);
             var columnIndex1 = Math.Min(columnIndex + 1, maximumIndex);
             var columnIndex2 = Math.Min(columnIndex + 2, maximumIndex);
 
-            // Row index is determinted by latitude
-            var rowIndex = maximumIndex - (int)Math.Floor(maximumIndex * fractionalLatitude);
+            // Row index is determinted by latitude; on the north edge the first two rows are taken.
+            var rowIndex = Math.Max(maximumIndex - (int)Math.Floor(maximumIndex * fractionalLatitude), 1);
             var rowIndex1 = Math.Min(rowIndex + 1, maximumIndex);
             var rowIndex0 = Math.Max(rowIndex - 1, 0);
             var rowIndex_1 = Math.Max(rowIndex - 2, 0);

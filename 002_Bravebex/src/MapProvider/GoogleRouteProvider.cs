@@ -88,8 +88,8 @@ namespace Bravebex.MapProvider
 
             try
             {
-                // The search text goes into the query unescaped.
-                var url = string.Format(WebServices.GoogleMaps + @"/maps/api/geocode/json?address={0}&sensor=false", searchText);
+                // The search text goes into the query escaped.
+                var url = string.Format(WebServices.GoogleMaps + @"/maps/api/geocode/json?address={0}&sensor=false", Uri.EscapeDataString(searchText));
                 if (!string.IsNullOrEmpty(GoogleMapProvider.Instance.ApiKey))
                 {
                     url += @"&key=" + GoogleMapProvider.Instance.ApiKey;

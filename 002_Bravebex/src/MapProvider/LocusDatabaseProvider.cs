@@ -50,9 +50,9 @@ namespace Bravebex.MapProvider
             var image = GetInternalTileImage(pos, zoom);
             if (image == null)
             {
-                // lastFile is shared by all tile threads; the lock keeps the file switch and the
-                // retry consistent.
-                lock (lastFile)
+                // lastFile is shared by all tile threads; the lock, on an object that never
+                // changes, keeps the file switch and the retry consistent.
+                lock (fileLock)
                 {
                     var newest = lastFile;
                     foreach (var dbFile in dbFiles)
@@ -141,8 +141,7 @@ namespace Bravebex.MapProvider
         }
 
         /// <summary>
-        /// lastFile must be set before Instance is built, because the lock in GetTileImage locks on
-        /// it and fails on null.
+        /// lastFile must be set before Instance is built, because the tiles are read from it.
         /// </summary>
         static LocusDatabaseProvider()
         {
@@ -168,6 +167,7 @@ namespace Bravebex.MapProvider
         }
 
         protected static string lastFile;
+        private static readonly object fileLock = new object();
         protected static string[] dbFiles;
         public static readonly LocusDatabaseProvider Instance;
     }

@@ -115,6 +115,7 @@ namespace Bravebex.MergeTilesDB
 			sqlBuilder.Append(");\n");
 
 			GSAKReader.ExecuteNonQuery(sqlBuilder.ToString(), conn, new SQLiteParameter("@offset", offset));
+			conn.Close();
 		}
 
 

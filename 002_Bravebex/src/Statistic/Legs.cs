@@ -269,8 +269,8 @@ namespace Bravebex.Statistic {
 			StringBuilder sb = new StringBuilder();
 			
 			// Height columns appear only when some height change exists; runter holds negative
-			// values, so the sum can cancel to 0 with climbs present.
-			bool withRaufRunter = (legsSummary.Rauf[Leg.SpeedClassEnum.TOTAL] + legsSummary.Runter[Leg.SpeedClassEnum.TOTAL] > 0);
+			// values, so it is subtracted.
+			bool withRaufRunter = (legsSummary.Rauf[Leg.SpeedClassEnum.TOTAL] - legsSummary.Runter[Leg.SpeedClassEnum.TOTAL] > 0);
 
 			sb.Append("<table border=0 cellspacing=1 width=\"100%\">");
 			if (withHeader) {
@@ -344,10 +344,10 @@ namespace Bravebex.Statistic {
 		/// </summary>
 		/// <param name="durationInSecs">The duration in seconds.</param>
 		public static string FormatDuration(double durationInSecs) {
-			// Cuts off fractions of a second. Above one hour "h:mmh", e.g. 3725 s -> 1:02h; else
+			// Cuts off fractions of a second. From one hour "h:mmh", e.g. 3725 s -> 1:02h; else
 			// "m:ssm", e.g. 125 s -> 2:05m. 24 h or more loses the days.
 			TimeSpan duration = new TimeSpan(0, 0, 0, (int)durationInSecs);
-			return duration.ToString(durationInSecs > 3600 ? @"h\:mm\h" : @"m\:ss\m");
+			return duration.ToString(durationInSecs >= 3600 ? @"h\:mm\h" : @"m\:ss\m");
 		}
 	}
 }

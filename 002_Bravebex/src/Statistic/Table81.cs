@@ -38,10 +38,9 @@ namespace Bravebex.Statistic {
 
 		public void WriteGSAKFilter(TextWriter tw, string cacheType, int anzahl) {
 			int cellno = 0;
-			// Only rows 0..8 are scanned, so the total row never becomes a clause; the total
-			// column h = 9 maps to terrain 5.5.
+			// Only rows 0..8 and columns 0..8 are scanned, so the totals never become a clause.
 			for (int q = 0; q < 9; q++) {
-				for (int h = 0; h < 10; h++) {
+				for (int h = 0; h < 9; h++) {
 					int count =  table[q, h];
 					double diff = ((double) q / 2.0) + 1.0;
 					double terr = ((double)h / 2.0) + 1.0;
@@ -61,6 +60,7 @@ namespace Bravebex.Statistic {
 		
 		
 		public void WriteOutput(System.Web.UI.HtmlTextWriter htmlTextWriter) {
+			missing = 0;
 			htmlTextWriter.AddAttribute("class", "DTGrid");
 			htmlTextWriter.RenderBeginTag(HtmlTextWriterTag.Table);
 			htmlTextWriter.Write("<tr><th class=\"stats_cellheader\"></td><th class=\"stats_cellheader\">1</td><th class=\"stats_cellheader\">1.5</td><th class=\"stats_cellheader\">2</td><th class=\"stats_cellheader\">2.5</td><th class=\"stats_cellheader\">3</td><th class=\"stats_cellheader\">3.5</td><th class=\"stats_cellheader\">4</td><th class=\"stats_cellheader\">4.5</td><th class=\"stats_cellheader\">5</td></tr>");
@@ -73,7 +73,6 @@ namespace Bravebex.Statistic {
 				for (int h = 0; h < 10; h++) {
 					int count = table[q, h];
 					if (count == 0) {
-						// Adds onto earlier totals; calling WriteOutput twice doubles Missing.
 						missing += 1;
 						htmlTextWriter.AddAttribute("class", "stats_cellzero");
 					} else if (count < 10) {

@@ -86,8 +86,10 @@ namespace Bravebex.Statistic {
 						
 						g.DrawRectangle(pen, (float) pt.X, (float) pt.Y, 1.0f, 1.0f);
 						g.DrawRectangle(pen, (float) pt1.X, (float) pt1.Y, 1.0f, 1.0f);
+						pen2.Dispose();
 						pt = pt1;
 					}
+					pen.Dispose();
 				}
 				
 				
@@ -108,6 +110,7 @@ namespace Bravebex.Statistic {
 					tooltipRect = System.Drawing.Html.HtmlRenderer.Render(g, tooltipText, tooltipRect, false);
 					tooltipHeight = (int) (tooltipRect.Height);
 					g.Transform = origPos;
+					origPos.Dispose();
 				}				
 			}
 		}

@@ -47,21 +47,24 @@ namespace Bravebex.UserControls
                         if (item.ImageIndex != -1)
                         {
                             ImageList.Draw(e.Graphics, e.Bounds.Left, e.Bounds.Top, item.ImageIndex);
-                            e.Graphics.DrawString(item.Text, item.Font, new SolidBrush(item.ForeColor),
-                                                  e.Bounds.Left + mImageList.ImageSize.Width, e.Bounds.Top);
+                            using (var brush = new SolidBrush(item.ForeColor))
+                                e.Graphics.DrawString(item.Text, item.Font, brush,
+                                                      e.Bounds.Left + mImageList.ImageSize.Width, e.Bounds.Top);
                         }
                         else
                         {
-                            e.Graphics.DrawString(item.Text, item.Font, new SolidBrush(item.ForeColor),
-                                                  e.Bounds.Left + mImageList.ImageSize.Width, e.Bounds.Top);
+                            using (var brush = new SolidBrush(item.ForeColor))
+                                e.Graphics.DrawString(item.Text, item.Font, brush,
+                                                      e.Bounds.Left + mImageList.ImageSize.Width, e.Bounds.Top);
                         }
                     }
                 }
                 else
                 {
                     // Other item types get plain text at the left edge.
-                    e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor),
-                                          e.Bounds.Left, e.Bounds.Top);
+                    using (var brush = new SolidBrush(e.ForeColor))
+                        e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, brush,
+                                              e.Bounds.Left, e.Bounds.Top);
                 }
             }
         }

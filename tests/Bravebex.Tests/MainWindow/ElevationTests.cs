@@ -3,6 +3,7 @@ using System.Data.SQLite;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AMS.Profile;
@@ -51,6 +52,11 @@ namespace Bravebex.Tests.MainWindow
                 Assert.Equal(1000 + 1800 - 2 * 3000.5, model.GetElevation(46 + (3600 - 3000.5) / 3600, 7 + 1800.0 / 3600), 6);
                 Assert.True(double.IsNaN(model.GetElevation(47.5, 8.5)));
                 model.Close();
+                // On the north and the east edge: the samples of row 0 and of column 1200.
+                var file = new HgtFile(Path.Combine(tmp.Dir, "dem", "N47E008.hgt"));
+                Assert.Equal(1000 + 600, file.GetBicubicElevation(48, 8.5), 6);
+                Assert.Equal(1000 + 1200 - 2 * 300, file.GetBilinearElevation(47.75, 9), 6);
+                file.Close();
             }
         }
 
@@ -79,6 +85,32 @@ namespace Bravebex.Tests.MainWindow
                 finally
                 {
                     Thread.CurrentThread.CurrentCulture = culture;
+                    ElevationManager.Instance.OfflineMode = true;
+                }
+            }
+        }
+
+        [Fact]
+        public void PastTheLimitOfQueries_AWaypointKeepsItsElevation()
+        {
+            FieldInfo totalQueries = typeof(ElevationManager).GetField("totalQueries", BindingFlags.NonPublic | BindingFlags.Instance);
+            object queries = totalQueries.GetValue(ElevationManager.Instance);
+            using (var tmp = new TempFiles())
+            using (var form = Ui.NewForm())
+            {
+                totalQueries.SetValue(ElevationManager.Instance, 1001);
+                ElevationManager.Instance.OfflineMode = false;
+                try
+                {
+                    form.Show();
+                    Ui.AnsweringDialogs(() => form.OpenFromOtherInstance(tmp.Write("e.gpx", GpxSamples.Header
+                        + "<wpt lat=\"12.34\" lon=\"34.56\"><name>GC1</name><ele>512</ele><type>Geocache|Traditional Cache</type></wpt>" + GpxSamples.Footer) + "||||"));
+
+                    Assert.Equal(512, form.Waypoints.GetWaypoint("GC1").Elevation);
+                }
+                finally
+                {
+                    totalQueries.SetValue(ElevationManager.Instance, queries);
                     ElevationManager.Instance.OfflineMode = true;
                 }
             }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Bravebex.Tests.GPXLib;
 using ch.taldevik.GPXLib;
@@ -84,10 +86,15 @@ namespace Bravebex.Tests.MainWindow
             using (var form = Ui.NewForm())
             {
                 form.Show();
-                Ui.ClickMenu(form, "extrasMenuItem", "distanzkreiseMenuItem");
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try { Ui.ClickMenu(form, "extrasMenuItem", "distanzkreiseMenuItem"); }
+                finally { Thread.CurrentThread.CurrentCulture = culture; }
                 Click(form.gMapControl, 200, 150);
 
                 var circles = form.gMapControl.Overlays.Single(o => o.Id == "DistCirclesMapOverlay");
+                // The default rings, also under a comma culture.
+                Assert.Equal(new[] { 0.1, 0.2, 0.3, 0.5, 0.75 }, ((Bravebex.DistanceCircle.DistCircleMarker)circles.Markers[0]).Sizes);
                 PointLatLng picked = form.gMapControl.FromLocalToLatLng(200, 150);
                 Assert.All(circles.Markers, m => Assert.Equal(picked, m.Position));
                 float pxPerKm = form.CalcPxResolution();

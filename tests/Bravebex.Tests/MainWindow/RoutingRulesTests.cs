@@ -88,5 +88,27 @@ namespace Bravebex.Tests.MainWindow
             Assert.Equal(2 * 1112 + 2 * 758, tour.TourFitness, 60.0);
             Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(i, tour[tour[i].ConnectionPrev].ConnectionNext));
         }
+
+        [Fact]
+        public void APopulation_ThatTakesOnlyCloseCities_IsBuiltWhenTheyAreUsedUp()
+        {
+            // Six cities in a row, each with its next neighbour as its only close city.
+            var cities = new Cities();
+            for (int i = 0; i < 6; i++)
+                cities.Add(new Waypoint("WP" + i, 47 + i * 0.01, 8, 0));
+            cities.InitAll();
+            foreach (City from in cities)
+            {
+                foreach (City to in cities)
+                    from.Fitnesses[to.CityIndex] = Math.Abs(from.CityIndex - to.CityIndex);
+                from.FindClosestCities(1);
+            }
+            object population = Activator.CreateInstance(typeof(Tour).Assembly.GetType("Bravebex.Population"));
+
+            var create = System.Threading.Tasks.Task.Run(() => population.GetType().GetMethod("CreateRandomPopulation")
+                .Invoke(population, new object[] { 4, cities, new ThreadSafeRandom(1), 100, 0 }));
+
+            Assert.True(create.Wait(10000));
+        }
     }
 }

@@ -208,12 +208,51 @@ namespace Bravebex.Tests.MainWindow
                 FormHelper.GetProfile().SetValue("WebServices", "GraphHopper", "http://127.0.0.1:9");
                 var from = new PointLatLng(46.5, 7.5);
                 var to = new PointLatLng(46.51, 7.53);
+                // Routes stored by earlier runs are dropped, so that none is found.
+                RouteManager.Instance.sqLiteRouteCache.CleanUpDB(-1);
+                // Without leave to generate, or offline, a beeline stands in, and it stays in no one's way.
+                Assert.Equal(TRAVEL_MODE.BEELINE, RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.FOOT_OPTIMUM, false).TravelMode);
+                RouteManager.Instance.OfflineMode = true;
+                TRAVEL_MODE offline = RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GOOGLE_WALK, true).TravelMode;
+                RouteManager.Instance.OfflineMode = false;
+                Assert.Equal(TRAVEL_MODE.BEELINE, offline);
 
                 GCRoute best = RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.FOOT_OPTIMUM, true);
 
                 // GraphHopper fails and gives a beeline at ten times its length; Google or Bing wins.
                 Assert.Contains(best.TravelMode, new[] { TRAVEL_MODE.GOOGLE_WALK, TRAVEL_MODE.BING_FOOT });
+                Assert.Equal(TRAVEL_MODE.GOOGLE_WALK, RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GOOGLE_WALK, true).TravelMode);
                 Assert.Equal(TRAVEL_MODE.BEELINE_ERROR, RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GRAPHHOPPER_FOOT, true).TravelMode);
+            }
+        }
+
+        [Fact]
+        public void OptimumWithoutGenerating_TakesAStoredRouteOutsideThePreloadedArea_AndRoutesNoOther()
+        {
+            var from = new PointLatLng(46.2, 7.2);
+            var to = new PointLatLng(46.21, 7.23);
+            RouteManager.Instance.LoadRoutes(new PointLatLng(45, 6), new PointLatLng(45.1, 6.1), TRAVEL_MODE.GOOGLE_WALK);
+            RouteManager.Instance.sqLiteRouteCache.InsertRoute(from.Lat, from.Lng, to.Lat, to.Lng, TRAVEL_MODE.GOOGLE_WALK,
+                Bravebex.Utils.GooglePolyLine.EncodeLatLong(new[] { new WGS84Coordinate(from.Lat, from.Lng), new WGS84Coordinate(to.Lat, to.Lng) }), 3000, 2400, 1);
+
+            GCRoute best = RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.FOOT_OPTIMUM, false);
+
+            Assert.Equal(TRAVEL_MODE.GOOGLE_WALK, best.TravelMode);
+            Assert.Null(RouteManager.Instance.sqLiteRouteCache.GetRoute(from, to, TRAVEL_MODE.OSM_FOOT, 1));
+        }
+
+        [Fact]
+        public void AServiceThatThrows_LetsTheNextCallForTheRouteGoOnAtOnce()
+        {
+            using (new RouteServices("http://127.0.0.1:9"))
+            {
+                var from = new PointLatLng(46.3, 7.3);
+                var to = new PointLatLng(46.31, 7.33);
+                Assert.ThrowsAny<System.Net.WebException>(() => RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GOOGLE_DRIVE, true));
+
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                Assert.ThrowsAny<System.Net.WebException>(() => RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GOOGLE_DRIVE, true));
+                Assert.True(watch.ElapsedMilliseconds < 5000);
             }
         }
 
