@@ -139,7 +139,7 @@ namespace Bravebex.Tests.LabelPlacement
             Assert.False(labels[1].IsOverlapping);
             Assert.Equal(2, solution.CountUnlabeledCities);
         }
-    
+
         [Fact]
         public void Distance_OfDiagonalLabels_IsMeasuredBetweenTheirNearestCorners()
         {

@@ -210,7 +210,7 @@ namespace Bravebex.Tests.MainWindow
                 var to = new PointLatLng(46.51, 7.53);
                 // Routes stored by earlier runs are dropped, so that none is found.
                 RouteManager.Instance.sqLiteRouteCache.CleanUpDB(-1);
-                // Without leave to generate, or offline, a beeline stands in, and it stays in no one's way.
+                // Without leave to generate, or offline, a beeline stands in; it is not kept for the routed calls after.
                 Assert.Equal(TRAVEL_MODE.BEELINE, RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.FOOT_OPTIMUM, false).TravelMode);
                 RouteManager.Instance.OfflineMode = true;
                 TRAVEL_MODE offline = RouteManager.Instance.GetRoute(from, to, 15, TRAVEL_MODE.GOOGLE_WALK, true).TravelMode;
