@@ -113,8 +113,8 @@ namespace GarminSpoilerCopy
 
             try
             {
-                GPXReader gPXReader = new GPXReader();
-                Waypoints waypoints = gPXReader.ReadWaypoints (args[0]);
+                GPXReader gpxReader = new GPXReader();
+                Waypoints waypoints = gpxReader.ReadWaypoints (args[0]);
 
                 FireProgressChanged(2);
 
@@ -389,7 +389,7 @@ namespace GarminSpoilerCopy
                 return;
             }
 
-            bool dirCreated = false;
+            bool hasImage = false;
 
             string cacheOutputDir = CreateOutputDir (outputPath, waypoint);
 
@@ -408,10 +408,10 @@ namespace GarminSpoilerCopy
                 {
                     Interlocked.Increment (ref anzahlSpoiler);
 
-                    if (!dirCreated)
+                    if (!hasImage)
                     {
                         Interlocked.Increment (ref anzahlCachesMitBild);
-                        dirCreated = true;
+                        hasImage = true;
                     }
 
                     string fullname = file.FullName;
@@ -445,7 +445,7 @@ namespace GarminSpoilerCopy
                             // 4000x3000 into 1024x1024, this gives 1024x768.
                             if (width > resizeWidth)
                             {
-                                double factor = ((double) resizeWidth) / ((double) width);
+                                double factor = (double) resizeWidth / width;
 
                                 width = (int) (width*factor);
                                 height = (int) (height*factor);
@@ -453,7 +453,7 @@ namespace GarminSpoilerCopy
 
                             if (height > resizeHeight)
                             {
-                                double factor = ((double) resizeHeight) / ((double) height);
+                                double factor = (double) resizeHeight / height;
 
                                 width = (int) (width*factor);
                                 height = (int) (height*factor);
@@ -476,18 +476,18 @@ namespace GarminSpoilerCopy
                             }
                             
                             // Bild speichern
-                            ImageCodecInfo jgpEncoder = GetEncoder (ImageFormat.Jpeg);
+                            ImageCodecInfo jpgEncoder = GetEncoder (ImageFormat.Jpeg);
                             System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
                             EncoderParameters myEncoderParameters = new EncoderParameters(1);
                             // The quality field is passed straight to the JPEG encoder. Its
                             // default of 0 gives the lowest quality.
-                            EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, (long) quality);
+                            EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, quality);
                             myEncoderParameters.Param[0] = myEncoderParameter;
 
                             // Saved through a stream, so the file name takes the same path as every other file access.
                             using (FileStream stream = File.Create(outputFile))
                             {
-                                target.Save(stream, jgpEncoder, myEncoderParameters);
+                                target.Save(stream, jpgEncoder, myEncoderParameters);
                             }
                             target.Dispose();
 
@@ -495,43 +495,43 @@ namespace GarminSpoilerCopy
                         }
 
                         // Tags extrahieren
-                        ExifFile file2 = ExifFile.ReadWithoutEXIF (fullname);
+                        ExifFile exifFile = ExifFile.ReadWithoutEXIF (fullname);
 
-                        file2.Properties.Clear ();
+                        exifFile.Properties.Clear ();
 
                         // Add correct Location
-                        file2.Properties.Add(ExifTag.GPSVersionID, new ExifByteArray(ExifTag.GPSVersionID, new byte[]{ 2, 2, 0, 0 }));
+                        exifFile.Properties.Add(ExifTag.GPSVersionID, new ExifByteArray(ExifTag.GPSVersionID, new byte[]{ 2, 2, 0, 0 }));
                         double latitude = waypoint.Lat;
-                        file2.Properties.Add(ExifTag.GPSLatitudeRef, new ExifEnumProperty<GPSLatitudeRef>(ExifTag.GPSLatitudeRef,
+                        exifFile.Properties.Add(ExifTag.GPSLatitudeRef, new ExifEnumProperty<GPSLatitudeRef>(ExifTag.GPSLatitudeRef,
                             ((latitude >= 0) ? GPSLatitudeRef.North : GPSLatitudeRef.South)));
                         latitude = Math.Abs(latitude);
                         var latitudeDegMinSec = ToUFraction32(latitude);
                         GPSLatitudeLongitude gpsLatitude = new GPSLatitudeLongitude(ExifTag.GPSLatitude, latitudeDegMinSec);
-                        file2.Properties.Add(ExifTag.GPSLatitude, gpsLatitude);
+                        exifFile.Properties.Add(ExifTag.GPSLatitude, gpsLatitude);
                         double longitude = waypoint.Lon;
-                        file2.Properties.Add(ExifTag.GPSLongitudeRef, new ExifEnumProperty<GPSLongitudeRef>(ExifTag.GPSLongitudeRef,
+                        exifFile.Properties.Add(ExifTag.GPSLongitudeRef, new ExifEnumProperty<GPSLongitudeRef>(ExifTag.GPSLongitudeRef,
                             ((longitude >= 0) ? GPSLongitudeRef.East : GPSLongitudeRef.West)));
                         longitude = Math.Abs(longitude);
                         var longitudeDegMinSec = ToUFraction32(longitude);
                         GPSLatitudeLongitude gpsLongitude = new GPSLatitudeLongitude(ExifTag.GPSLongitude, longitudeDegMinSec);
-                        file2.Properties.Add(ExifTag.GPSLongitude, gpsLongitude);
+                        exifFile.Properties.Add(ExifTag.GPSLongitude, gpsLongitude);
                         // A waypoint without <ele> is taken as sea level.
                         double elevation = double.IsNaN(waypoint.Elevation) ? 0 : waypoint.Elevation;
-                        file2.Properties.Add(ExifTag.GPSAltitudeRef, new ExifEnumProperty<GPSAltitudeRef>(ExifTag.GPSAltitudeRef, (elevation >= 0 ? GPSAltitudeRef.AboveSeaLevel : GPSAltitudeRef.BelowSeaLevel)));
+                        exifFile.Properties.Add(ExifTag.GPSAltitudeRef, new ExifEnumProperty<GPSAltitudeRef>(ExifTag.GPSAltitudeRef, (elevation >= 0 ? GPSAltitudeRef.AboveSeaLevel : GPSAltitudeRef.BelowSeaLevel)));
                         // GPSAltitude is unsigned, so the sign goes in GPSAltitudeRef. The value is
                         // truncated to whole metres before scaling by 100.
                         ExifURational exifElevation = new ExifURational(ExifTag.GPSAltitude, ((uint) Math.Abs(elevation))*100, 100);
-                        file2.Properties.Add(ExifTag.GPSAltitude, exifElevation);
+                        exifFile.Properties.Add(ExifTag.GPSAltitude, exifElevation);
 
-                        ExifProperty artistName = new ExifEncodedString(ExifTag.UserComment, "Geocache Spoiler Copy von Jan Beispiel", Encoding.ASCII);
-                        file2.Properties.Add(ExifTag.UserComment, artistName);
+                        ExifProperty userComment = new ExifEncodedString(ExifTag.UserComment, "Geocache Spoiler Copy von Jan Beispiel", Encoding.ASCII);
+                        exifFile.Properties.Add(ExifTag.UserComment, userComment);
 
                         ExifProperty dateTimeCreated = new ExifDateTime(ExifTag.DateTime, DateTime.Now);
 
-                        file2.Properties.Add (ExifTag.DateTime, dateTimeCreated);
+                        exifFile.Properties.Add (ExifTag.DateTime, dateTimeCreated);
 
                         // File ändern
-                        file2.Save (outputFile, false);
+                        exifFile.Save (outputFile, false);
                     }
                     catch (Exception exp)
                     {
@@ -620,7 +620,7 @@ namespace GarminSpoilerCopy
                 FileInfo[] files = inputDir.GetFiles ();
 
                 // Build Statistik: Anzahl Bilder je Cache
-                IDictionary<string, int> anzahBilder = new Dictionary<string, int> ();
+                IDictionary<string, int> anzahlBilder = new Dictionary<string, int> ();
 
                 foreach (var file in files)
                 {
@@ -635,29 +635,29 @@ namespace GarminSpoilerCopy
                     // Suchen
                     string cachename = CacheCode (filename);
 
-                    if (!anzahBilder.ContainsKey (cachename))
+                    if (!anzahlBilder.ContainsKey (cachename))
                     {
-                        anzahBilder[cachename] = 0;
+                        anzahlBilder[cachename] = 0;
                     }
 
-                    anzahBilder[cachename]++;
+                    anzahlBilder[cachename]++;
                 }
 
                 // Anzahl Bilder in der Gegend um den Cache
                 numberOfImages = new Dictionary<string, int>();
 
-                foreach (Waypoint waypointX in waypoints)
+                foreach (Waypoint waypoint in waypoints)
                 {
                     // The lookup is case-sensitive against the waypoint name, while the keys here
                     // are upper-cased. A lower-case waypoint name therefore never matches.
-                    if (anzahBilder.ContainsKey (waypointX.Name))
+                    if (anzahlBilder.ContainsKey (waypoint.Name))
                     {
-                        int value = (int) anzahBilder[waypointX.Name];
+                        int value = anzahlBilder[waypoint.Name];
 
                         if (value > 0)
                         {
                             // Dieser Cache enthält Bilder
-                            string key = ((int) waypointX.Lat).ToString() + "_" + ((int) waypointX.Lon).ToString();
+                            string key = ((int) waypoint.Lat).ToString() + "_" + ((int) waypoint.Lon).ToString();
 
                             if (!numberOfImages.ContainsKey (key))
                             {
@@ -867,15 +867,15 @@ namespace GarminSpoilerCopy
 
             CreateDirectory (garminDir);
 
-            string cachePath3 = garminDir + "\\" + waypoint.Name.ToUpper()[waypoint.Name.Length - 2];
+            string subDir = garminDir + "\\" + waypoint.Name.ToUpper()[waypoint.Name.Length - 2];
 
-            CreateDirectory (cachePath3);
+            CreateDirectory (subDir);
 
-            string cachePath4 = cachePath3 + "\\" + waypoint.Name;
+            string cacheDir = subDir + "\\" + waypoint.Name;
 
-            CreateDirectory (cachePath4);
+            CreateDirectory (cacheDir);
 
-            return cachePath4 + "\\";
+            return cacheDir + "\\";
         }
     }
 }
