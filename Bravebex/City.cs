@@ -178,7 +178,6 @@ namespace Bravebex
 
             closeCities.Clear();
             int length = fitnesses.Length;
-            int index3 = cityIndex;
 
             for (int j = 0; j < numberOfCloseCities; j++)
             {
@@ -187,7 +186,7 @@ namespace Bravebex
                 {
                     if (distOtherCities[i] < mindist)
                     {
-                        if (i != index3) //but not me
+                        if (i != cityIndex) //but not me
                         {
                             mindist = distOtherCities[i];
                             newindex = i;

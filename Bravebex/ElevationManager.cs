@@ -180,11 +180,8 @@ public class ElevationManager
             var index = gcRoute.Points.IndexOf(point);
             if (index != -1)
             {
-                var prevEle = 0.0;
-                var prevPosition = GetIndexOfPointWithElevation(gcRoute, index, -1, out prevEle);
-
-                var nextEle = 0.0;
-                var nextPosition = GetIndexOfPointWithElevation(gcRoute, index, 1, out nextEle);
+                var prevPosition = GetIndexOfPointWithElevation(gcRoute, index, -1, out double prevEle);
+                var nextPosition = GetIndexOfPointWithElevation(gcRoute, index, 1, out double nextEle);
 
                 if (prevPosition != -1 && nextPosition != -1)
                 {

@@ -48,7 +48,7 @@ namespace Bravebex
             {
                 // Points are placed by linear interpolation in latitude and longitude, so they lie
                 // on the straight line in degree space rather than on a great circle.
-                double sj = ((double)j) / ((double)anzahlAbschnitte);
+                double sj = (double)j / anzahlAbschnitte;
                 double lat = p1.Lat + sj * (p2.Lat - p1.Lat);
                 double lng = p1.Lng + sj * (p2.Lng - p1.Lng);
                 PointLatLng so = new PointLatLng(lat, lng);

@@ -197,13 +197,13 @@ namespace Bravebex
                 // Only markers whose pair was added through Add(GCMarker) get coordinates.
                 if (idx >= 0 && idx < pointFeatures.Count)
                 {
-                    pointFeatures[idx].X = (float)marker.LocalPosition.X;
-                    pointFeatures[idx].Y = (float)marker.LocalPosition.Y;
+                    pointFeatures[idx].X = marker.LocalPosition.X;
+                    pointFeatures[idx].Y = marker.LocalPosition.Y;
 
                     // Size is an integer size, so the halves are integer division: a width of 25
                     // shifts the icon by 12.
-                    pointFeatures[idx + 1].X = (float)(marker.LocalPosition.X - marker.Size.Width / 2);
-                    pointFeatures[idx + 1].Y = (float)(marker.LocalPosition.Y - marker.Size.Height / 2);
+                    pointFeatures[idx + 1].X = marker.LocalPosition.X - marker.Size.Width / 2;
+                    pointFeatures[idx + 1].Y = marker.LocalPosition.Y - marker.Size.Height / 2;
                 }
             }
 

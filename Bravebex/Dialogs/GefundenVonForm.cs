@@ -167,19 +167,19 @@ namespace Bravebex.Dialogs {
       this.BringToFront();
       CollectData();
       this.Cursor = Cursors.WaitCursor;
-      GefundenVon og = new GefundenVon();
+      GefundenVon gefundenVon = new GefundenVon();
       char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
       // RemoveEmptyEntries ignores a trailing separator, so "C:\x\db\" still yields "db". An empty
       // filename makes Last() throw.
       string[] pieces = filename.Split(separators, StringSplitOptions.RemoveEmptyEntries);
-      og.Init(this, pieces.Last());
+      gefundenVon.Init(this, pieces.Last());
       // Only cache waypoints are passed. Without a BravebexForm, the option is ignored and every cache
       // is processed.
       if (checkBoxOnlyCurrent.Checked && bravebexForm != null) {
         IList<string> onlyCachesNames = bravebexForm.Waypoints.Where(wp => wp.IsCache).Select(wp => wp.Name).ToList();
-        og.ListOfCaches = onlyCachesNames;
+        gefundenVon.ListOfCaches = onlyCachesNames;
       }
-      og.Doit(filename);
+      gefundenVon.Doit(filename);
       this.Cursor = Cursors.Default;
       Close();
     }

@@ -207,7 +207,7 @@ namespace Bravebex.Dialogs
         {
             // The slider holds tenths: 4..24 maps to 0.4..2.4, e.g. 10 gives 1.0. Setting 3.0
             // stores 2.4, and 1.57 truncates to 1.5.
-            get { return ((double)trackBarIconSize.Value / 10.0); }
+            get { return trackBarIconSize.Value / 10.0; }
             set
             {
                 // Wert Clipping

@@ -154,15 +154,15 @@ namespace Bravebex.MapProvider
         {
             get
             {
-                string datenbankPfadpfad = @"C:\Backup\DesireHD-SD\Locus\maps\Topo Schweiz\";
+                string datenbankPfad = @"C:\Backup\DesireHD-SD\Locus\maps\Topo Schweiz\";
                 // Falls back to the common application data folder when the first folder does not
                 // exist.
-                if (!Directory.Exists(datenbankPfadpfad))
+                if (!Directory.Exists(datenbankPfad))
                 {
                     // %ALLUSERSPROFILE%\GCRouter\LocusMap\
-                    datenbankPfadpfad = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\GCRouter\LocusMap\";
+                    datenbankPfad = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\GCRouter\LocusMap\";
                 }
-                return datenbankPfadpfad;
+                return datenbankPfad;
             }
         }
 

@@ -42,8 +42,8 @@ namespace Bravebex.Statistic {
 			for (int q = 0; q < 9; q++) {
 				for (int h = 0; h < 9; h++) {
 					int count =  table[q, h];
-					double diff = ((double) q / 2.0) + 1.0;
-					double terr = ((double)h / 2.0) + 1.0;
+					double diff = (q / 2.0) + 1.0;
+					double terr = (h / 2.0) + 1.0;
 					if (count == 0) {
 						if (cellno > 0) { tw.Write(" OR "); }
 						// Invariant culture keeps the decimal point a dot, e.g. 1.5, regardless of
@@ -68,7 +68,7 @@ namespace Bravebex.Statistic {
 				htmlTextWriter.RenderBeginTag(HtmlTextWriterTag.Tr);
 				htmlTextWriter.AddAttribute("class", "stats_cellmonth");
 				htmlTextWriter.RenderBeginTag(HtmlTextWriterTag.Td);
-				if (q < 9) { htmlTextWriter.Write (((double) q / 2.0) + 1.0); }
+				if (q < 9) { htmlTextWriter.Write ((q / 2.0) + 1.0); }
 				htmlTextWriter.RenderEndTag();
 				for (int h = 0; h < 10; h++) {
 					int count = table[q, h];

@@ -99,8 +99,8 @@ namespace Bravebex.Statistic {
 					
 					Point cursorPosition = bravebexForm.gMapControl.PointToClient(Cursor.Position);
 					// Cursor position in client coordinates, shifted by the map's render offset.
-					int xpos = (int) ((double)(cursorPosition.X - bravebexForm.gMapControl.Core.renderOffset.X));
-					int ypos = (int) ((double)(cursorPosition.Y - bravebexForm.gMapControl.Core.renderOffset.Y));
+					int xpos = (int) (cursorPosition.X - bravebexForm.gMapControl.Core.renderOffset.X);
+					int ypos = (int) (cursorPosition.Y - bravebexForm.gMapControl.Core.renderOffset.Y);
 					
 					int logicalWidth = 400;
 					
