@@ -20,10 +20,10 @@ namespace ch.taldevik.GPXLib
     public class WGS84Coordinate : ICoordinate
     {
         public static double EPSILON = 0.00000001d;
-        protected static Regex regex_6_1 = new Regex(@"([NS])\s*([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+).+?([OEW])\s*([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+).*");
-        protected static Regex regex_6_2 = new Regex(@"([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)\D*([NS]).+?([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)[^0-9OEW]*([OEW])*.*");
-        protected static Regex regex_4 = new Regex(@"([NS])\s*([0-9]+)[^0-9.]+([0-9.]+).+?([OEW])\s*([0-9]+)[^0-9.]+([0-9.]+).*");
-        protected static Regex regex_2 = new Regex(@"^\D*?([NS]*)\s*(-?[0-9]+[.]?[0-9]*)\D+?([OEW]*)\s*(-?[0-9]+[.]?[0-9]*)\D*$");
+        protected static Regex regexDegMinSec = new Regex(@"([NS])\s*([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+).+?([OEW])\s*([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+).*");
+        protected static Regex regexDegMinSecHemisphereAfter = new Regex(@"([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)\D*([NS]).+?([0-9]+)[^0-9.]+([0-9]+)[^0-9.]+([0-9.]+)[^0-9OEW]*([OEW])*.*");
+        protected static Regex regexDegMin = new Regex(@"([NS])\s*([0-9]+)[^0-9.]+([0-9.]+).+?([OEW])\s*([0-9]+)[^0-9.]+([0-9.]+).*");
+        protected static Regex regexDecimal = new Regex(@"^\D*?([NS]*)\s*(-?[0-9]+[.]?[0-9]*)\D+?([OEW]*)\s*(-?[0-9]+[.]?[0-9]*)\D*$");
 
         private double lat;
 
@@ -193,7 +193,7 @@ namespace ch.taldevik.GPXLib
                 // The patterns are tried from most specific to least specific. The degree/minute
                 // pattern would also match a degree/minute/second text and read the seconds part
                 // wrongly, so this order must be kept.
-                Match match = regex_6_1.Match(text);
+                Match match = regexDegMinSec.Match(text);
                 if (match.Success)
                 {
                     //"N  47 22 58.87472 E  9 28 8.67156" 1-8
@@ -216,7 +216,7 @@ namespace ch.taldevik.GPXLib
                 {
                     // This is the variant with the hemisphere letter after the numbers. The
                     // longitude letter group is optional, so a missing letter counts as east.
-                    match = regex_6_2.Match(text);
+                    match = regexDegMinSecHemisphereAfter.Match(text);
                     if (match.Success)
                     {
                         //47° 22' 58 N 9° 28' 8.67 E
@@ -233,7 +233,7 @@ namespace ch.taldevik.GPXLib
                     }
                     else
                     {
-                        match = regex_4.Match(text);
+                        match = regexDegMin.Match(text);
                         if (match.Success)
                         {
                             //"N 47°17.8569, E 009°15.5251" 1-6
@@ -253,7 +253,7 @@ namespace ch.taldevik.GPXLib
                             // This is the last resort: two plain numbers, each with an optional
                             // hemisphere letter. The anchors ^ and $ reject text with extra digit
                             // groups.
-                            match = regex_2.Match(text);
+                            match = regexDecimal.Match(text);
                             if (match.Success)
                             {
                                 // The letter group may be empty, and then the sign of the parsed
@@ -424,7 +424,7 @@ namespace ch.taldevik.GPXLib
             const double b = 6356752.314245;
 
             // Ellipsoid flattening
-            const double minusF = 1d / 1d / 298.257223563d;
+            const double f = 1d / 298.257223563d;
 
             // Compute the differences between the two points ' longitude and 
             // of the latitude . 
@@ -432,10 +432,10 @@ namespace ch.taldevik.GPXLib
 
             //-- For both the initial point (this) and the final point (coor):
             // Compute the parametric latitude / reduced latitude 
-            double U1 = Math.Atan((1.0d - minusF) * Math.Tan(ToRad(this.lat)));
+            double U1 = Math.Atan((1.0d - f) * Math.Tan(ToRad(this.lat)));
             // Reduced latitudes are taken on the ellipsoid. This Vincenty iteration needs them in
             // place of the geodetic latitudes.
-            double U2 = Math.Atan((1.0d - minusF) * Math.Tan(ToRad(coor.lat)));
+            double U2 = Math.Atan((1.0d - f) * Math.Tan(ToRad(coor.lat)));
 
             double sinU1 = Math.Sin(U1);
             double cosU1 = Math.Cos(U1);
@@ -479,10 +479,10 @@ namespace ch.taldevik.GPXLib
                 if (Double.IsNaN(cosSigmaM))
                     cosSigmaM = 0;	//-- Equatorial line: cosSqAlpha is 0
 
-                double C = minusF / 16d * cosSqAlpha * (4d + minusF * (4d - 3d * cosSqAlpha));
+                double C = f / 16d * cosSqAlpha * (4d + f * (4d - 3d * cosSqAlpha));
 
                 double lamdaPrev = lamda;
-                lamda = dLon + (1d - C) * minusF * sinAlpha * (sigma + C * sinSigma * (cosSigmaM + C * cosSigma * (-1d + 2d * cosSigmaM * cosSigmaM)));
+                lamda = dLon + (1d - C) * f * sinAlpha * (sigma + C * sinSigma * (cosSigmaM + C * cosSigma * (-1d + 2d * cosSigmaM * cosSigmaM)));
                 // Written as !(x > tol) so that a NaN difference also ends the loop instead of
                 // running all iterations.
                 if (!(Math.Abs(lamda - lamdaPrev) > 1e-12))
@@ -697,7 +697,7 @@ namespace ch.taldevik.GPXLib
             Double lat = Double.NaN;
             Double lon = Double.NaN;
             Double ele = Double.NaN;
-            double eleBeforeCorrect = double.NaN;
+            double latBeforeCorrect = double.NaN;
             double lonBeforeCorrect = double.NaN;
             double difficulty = 1;
             double terrain = 1;
@@ -763,7 +763,7 @@ namespace ch.taldevik.GPXLib
                                 Found = found,
                                 GcvAverageVote = gcvAverageVote,
                                 GcvVoteCount = gcvVoteCount,
-                                CoordBeforeCorrection = (double.IsNaN(eleBeforeCorrect) || double.IsNaN(lonBeforeCorrect)) ? null : new WGS84Coordinate(eleBeforeCorrect, lonBeforeCorrect),
+                                CoordBeforeCorrection = (double.IsNaN(latBeforeCorrect) || double.IsNaN(lonBeforeCorrect)) ? null : new WGS84Coordinate(latBeforeCorrect, lonBeforeCorrect),
 
                                 Tour1 = tour1,
                                 Tour2 = tour2,
@@ -821,7 +821,7 @@ namespace ch.taldevik.GPXLib
                         found = false;
                         gcvAverageVote = 0;
                         gcvVoteCount = 0;
-                        eleBeforeCorrect = double.NaN;
+                        latBeforeCorrect = double.NaN;
                         lonBeforeCorrect = double.NaN;
 
                         tour1 = false;
@@ -885,7 +885,7 @@ namespace ch.taldevik.GPXLib
                     else if (xmlReader.Name == "gsak:SmartName")
                         smartName = xmlReader.ReadString().Trim();
                     else if (xmlReader.Name == "gsak:LatBeforeCorrect")
-                        eleBeforeCorrect = XmlConvert.ToDouble(xmlReader.ReadString());
+                        latBeforeCorrect = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "gsak:LonBeforeCorrect")
                         lonBeforeCorrect = XmlConvert.ToDouble(xmlReader.ReadString());
                     else if (xmlReader.Name == "gsak:Parent")
@@ -987,7 +987,7 @@ namespace ch.taldevik.GPXLib
                     Found = found,
                     GcvAverageVote = gcvAverageVote,
                     GcvVoteCount = gcvVoteCount,
-                    CoordBeforeCorrection = (double.IsNaN(eleBeforeCorrect) || double.IsNaN(lonBeforeCorrect)) ? null : new WGS84Coordinate(eleBeforeCorrect, lonBeforeCorrect),
+                    CoordBeforeCorrection = (double.IsNaN(latBeforeCorrect) || double.IsNaN(lonBeforeCorrect)) ? null : new WGS84Coordinate(latBeforeCorrect, lonBeforeCorrect),
 
                     Tour1 = tour1,
                     Tour2 = tour2,
