@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace LabelPlacement
@@ -23,8 +22,7 @@ namespace LabelPlacement
             {
                 System.Console.WriteLine(l.Center);
             }
-            String res = searcher.StatusString;
-            System.Console.WriteLine(res);
+            System.Console.WriteLine(searcher.StatusString);
         }
     }
 }
